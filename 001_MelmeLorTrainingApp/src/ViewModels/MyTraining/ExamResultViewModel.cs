@@ -1,0 +1,32 @@
+using MelmeLor.Training.App;
+using MelmeLor.Training.App.Common;
+using MelmeLor.Training.App.Models;
+using MelmeLor.Training.App.Views.MyTraining;
+using Rg.Plugins.Popup.Services;
+using ZXing;
+using ZXing.QrCode.Internal;
+
+using Xamarin.Forms;
+using Xamarin.Essentials;
+using ZXing.Net.Mobile.Forms;
+
+namespace MelmeLor.Training.App.ViewModels.MyTraining
+{
+    /// <summary>
+    /// BackCommand is bound but its handler does nothing.
+    /// </summary>
+    public class ExamResultViewModel : BaseViewModel
+    {
+        public Command BackCommand { get; set; }
+
+        public ExamResultViewModel()
+        {
+            BackCommand = new Command(OnBackCommandClicked);
+        }
+
+        void OnBackCommandClicked(object obj)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using MelmeLor.Training.App.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MelmeLor.Training.App.Views.MyTraining
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TestExamResultFalsePage : ContentPage
+    {
+        public TestExamResultFalsePage()
+        {
+            InitializeComponent();
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
+            NavigationPage.SetBackButtonTitle(this, string.Empty);
+            NavigationPage.SetHasBackButton(this, false);
+        }
+
+
+        /// <summary>
+        /// Chains to the parameterless constructor so ExamResult exists before its text is set.
+        /// </summary>
+        public TestExamResultFalsePage(SubmitExamDataModel model) : this()
+        {
+            ExamResult.Text = model.Message;
+        }
+
+        void SfButton_OnClicked(object sender, EventArgs e)
+        {
+            // The exam page sits beneath this one, so it is removed first; popping then returns
+            // past it instead of back into the finished exam.
+            Common.Utils.RemovePage(typeof(TestExamPage));
+            Shell.Current.Navigation.PopAsync(false);
+        }
+
+        /// <summary>
+        /// Returning false leaves hardware back to default handling.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
+    }
+}

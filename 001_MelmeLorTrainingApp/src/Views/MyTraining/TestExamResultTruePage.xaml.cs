@@ -1,0 +1,44 @@
+using System;
+using System.CodeDom.Compiler;
+using MelmeLor.Training.App.ViewModels.MyTraining;
+using Rg.Plugins.Popup.Pages;
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
+using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.Xaml;
+using MelmeLor.Training.App.Models;
+
+namespace MelmeLor.Training.App.Views.MyTraining
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class TestExamResultTruePage : ContentPage
+	{
+
+		public TestExamResultTruePage()
+		{
+			InitializeComponent();
+
+			On<iOS>().SetUseSafeArea(true);
+		}
+
+        public TestExamResultTruePage(SubmitExamDataModel model) : this()
+        {
+			// Takes the text from the server's submit response, so model must not be null.
+			ExamResult.Text = model.Message;
+        }
+
+        void SfButton_OnClicked(System.Object sender, System.EventArgs e)
+        {
+			// Drops the exam page from the stack before popping, so going back lands on the page
+			// before the exam instead of the exam itself.
+			Common.Utils.RemovePage(typeof(TestExamPage));
+			Shell.Current.Navigation.PopAsync(false);
+		}
+
+		protected override bool OnBackButtonPressed()
+        {
+			// Returning false lets the hardware back button go back as usual.
+			return false;
+        }
+	}
+}
