@@ -85,7 +85,7 @@ namespace MelmeLor.Training.App.Droid
         public int DecorViewHeight()
         {
             var decorview = MainActivity.ActivityInstance.Window.DecorView;
-            var rect = new Rect();
+            var rect = new Android.Graphics.Rect();
             decorview.GetWindowVisibleDisplayFrame(rect);
             // Example: decor bottom 2340 and visible bottom 2214 give 126 pixels covered by the
             // navigation bar or keyboard.

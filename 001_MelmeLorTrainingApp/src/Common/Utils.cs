@@ -1,5 +1,4 @@
 using MelmeLor.Training.App.Models;
-using MelmeLor.Training.App.Resx;
 using MelmeLor.Training.App.Views;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -18,12 +18,17 @@ namespace MelmeLor.Training.App.Common
         /// <summary>
         /// 接口域名地址
         /// </summary>
-        public const string BaseApiUrl = @"https://api.lms.example";
+        public static readonly string BaseApiUrl = Environment.GetEnvironmentVariable("LMS_API_URL") ?? @"https://api.lms.example";
 
         /// <summary>
         /// 站点根域名地址
         /// </summary>
-        public const string BaseSiteUrl = @"https://www.lms.example";
+        public static readonly string BaseSiteUrl = Environment.GetEnvironmentVariable("LMS_SITE_URL") ?? @"https://www.lms.example";
+
+        /// <summary>
+        /// 培训站点地址（试卷、证书和课件包）
+        /// </summary>
+        public static readonly string TrainingUrl = Environment.GetEnvironmentVariable("LMS_TRAINING_URL") ?? @"https://training.example";
 
         /// <summary>
         /// Throws before any request when there is no internet access, so callers see this message

@@ -5,13 +5,8 @@ namespace MelmeLor.Training.App.Models
     /// <summary>
     /// App 版本自动更新数据模型
     /// </summary>
-    public class AppAutoUpdateDataModel
+    public partial class AppAutoUpdateDataModel
     {
-        /// <summary>
-        /// 版本号
-        /// </summary>
-        public string Version { get; set; }
-
         /// <summary>
         /// 版本名
         /// </summary>

@@ -5,7 +5,7 @@ namespace MelmeLor.Training.App.Models
     /// <summary>
     /// APP热更新相关Model
     /// </summary>
-    public class AppAutoUpdateDataModel
+    public partial class AppAutoUpdateDataModel
     {
         /// <summary>
         /// ID

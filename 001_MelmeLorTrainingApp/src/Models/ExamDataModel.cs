@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MelmeLor.Training.App.CommonServices;
-using MelmeLor.Training.App.CustomControls.SfButton;
 using Newtonsoft.Json;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;

@@ -8,6 +8,6 @@ namespace MelmeLor.Training.App.Models
         /// <summary>
         /// 随机出题数
         /// </summary>
-        public int QuizTime { get; set; }
+        public int? QuizTime { get; set; }
     }
 }

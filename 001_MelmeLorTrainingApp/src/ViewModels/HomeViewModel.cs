@@ -12,6 +12,8 @@ using MelmeLor.Training.App.Models;
 using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Common.AuthorizationVerify;
 using MelmeLor.Training.App.Views;
+using MelmeLor.Training.App.Views.MyTraining;
+using MelmeLor.Training.App.ViewModels.MyTraining;
 
 using RestSharp;
 

@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using MelmeLor.Training.App.Models;
 using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Views;
+using MelmeLor.Training.App.Views.MyTraining;
+using MelmeLor.Training.App.ViewModels.MyTraining;
 using ZXing.Net.Mobile.Forms;
 
 using RestSharp;

@@ -15,7 +15,7 @@ namespace MelmeLor.Training.App.Views
         /// </summary>
         Action _action;
         Action _cancelAction;
-        public PermissionSpecification(Action action, Action cancelAction)
+        public PermissionSpecification(Action action, Action cancelAction = null)
         {
             InitializeComponent();
             _action = action;

@@ -56,7 +56,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 if (!result.IsError)
                 {
                     // The same Id is passed on to the exam summary page.
-                    await Shell.Current.GoToAsync($"{nameof(ExamSummaryPage)}?{nameof(ExamSummaryPage.Id)}={Id}");
+                    await Shell.Current.GoToAsync($"{nameof(ExamSummaryPage)}?{nameof(ExamSummaryViewModel.Id)}={Id}");
                 }
             }
             catch (Exception ex)

@@ -1,9 +1,9 @@
 using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Models;
-using MelmeLor.Training.App.Models.TestCase;
-using MelmeLor.Training.App.ViewModels.Common.TestCase.SingleChoice;
 using MelmeLor.Training.App.Views.MyTraining;
 using MelmeLor.Training.App.Views.MyTraining.PlayerDescription;
+using MelmeLor.Training.App.Views.TrainingRecord;
+using MelmeLor.Training.App.ViewModels.TrainingRecord;
 using Rg.Plugins.Popup.Services;
 using RestSharp;
 using System;
@@ -182,7 +182,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
         {
             // The record Id goes in the query string so that TrainingRecordTestCasePage can load
             // this record's past exam answers.
-            await Shell.Current.GoToAsync($"{nameof(TestCase.TrainingRecordTestCasePage)}?{nameof(TestCase.TrainingRecordTestCasePage.RecordId)}={obj.Id}");
+            await Shell.Current.GoToAsync($"{nameof(TrainingRecordTestCasePage)}?{nameof(TrainingRecordTestCaseViewModel.RecordId)}={obj.Id}");
         }
 
         private async Task OnExamCommand(TrainingRecordDataModel obj)
@@ -241,7 +241,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 }
                 else
                 {
-                    await Shell.Current.GoToAsync($"{nameof(TestExamPage)}?{nameof(TestExamPage.ExamRecordId)}={response.Data.ItemData.ExamRecordId}&{nameof(TestExamPage.TrainingRecordId)}={response.Data.ItemData.TrainingRecordId}");
+                    await Shell.Current.GoToAsync($"{nameof(TestExamPage)}?{nameof(TestExamViewModel.ExamRecordId)}={response.Data.ItemData.ExamRecordId}&{nameof(TestExamViewModel.TrainingRecordId)}={response.Data.ItemData.TrainingRecordId}");
                 }
             }
             catch (Exception ex)

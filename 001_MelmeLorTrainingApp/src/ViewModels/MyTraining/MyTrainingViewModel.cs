@@ -8,6 +8,8 @@ using System.Windows.Input;
 using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Models;
 using MelmeLor.Training.App.Views.MyTraining;
+using MelmeLor.Training.App.Views.TrainingRecord;
+using MelmeLor.Training.App.ViewModels.TrainingRecord;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 

@@ -44,7 +44,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 // The query values are inserted without escaping, so a File containing '&' or '#'
                 // alters the query string. SourceUrl is set before the ready call, so the page can
                 // load even if that call fails.
-                SourceUrl = "https://training.example" + $"/WeixinWebView/ViewZip?id={Id}&planId={PlanId}&userId={UserId}&file={File}";
+                SourceUrl = WebApiClient.TrainingUrl + $"/WeixinWebView/ViewZip?id={Id}&planId={PlanId}&userId={UserId}&file={File}";
                 var result = await WebApiClient.GET<PlayerVideoReadyDataModel>("/api/service/playerVideoReady", new JsonParameter[]{
                     new JsonParameter("recordId",Id),
                     new JsonParameter("planId",PlanId),

@@ -1,6 +1,5 @@
 using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Models;
-using MelmeLor.Training.App.Services;
 using MelmeLor.Training.App.Views.MyTraining;
 using RestSharp;
 using Syncfusion.XForms.PopupLayout;

@@ -42,7 +42,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
         {
             // The target page reads Id from the query, matching the QueryProperty name on its own
             // view model.
-            await Shell.Current.GoToAsync($"{ nameof(TrainingRecordViewTestCasePage)}?{nameof(TrainingRecordViewTestCasePage.Id)}={obj.Id}");
+            await Shell.Current.GoToAsync($"{ nameof(TrainingRecordViewTestCasePage)}?{nameof(TrainingRecordViewTestCaseViewModel.Id)}={obj.Id}");
         }
 
         public async Task InitData()

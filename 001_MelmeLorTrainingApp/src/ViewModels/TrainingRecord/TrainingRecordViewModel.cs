@@ -1,6 +1,7 @@
 using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Models;
 using MelmeLor.Training.App.Views.TrainingRecord;
+using MelmeLor.Training.App.ViewModels.MyTraining;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.ListView.XForms;
 using System;
@@ -215,7 +216,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
         public async Task OnDetailCommand(TrainingEndDataModel item)
         {
-            await Shell.Current.GoToAsync($"{nameof(TrainingRecordDetailPage)}?{nameof(TrainingRecordDetailPage.Id)}={item.Id}");
+            await Shell.Current.GoToAsync($"{nameof(TrainingRecordDetailPage)}?{nameof(TrainingRecordDetailViewModel.Id)}={item.Id}");
         }
 
         public async Task OnCertificateCommand(TrainingEndDataModel item)
@@ -227,7 +228,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
         public async Task OnTrainingCommand(TrainingEndDataModel item)
         {
-            await Shell.Current.GoToAsync($"{nameof(ViewExamSummaryPage)}?{nameof(ViewExamSummaryPage.Id)}={item.Id}");
+            await Shell.Current.GoToAsync($"{nameof(ViewExamSummaryPage)}?{nameof(ExamSummaryViewModel.Id)}={item.Id}");
         }
     }
 }

@@ -36,7 +36,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
                 IsLoading = true;
 
-                var stream = await WebApiClient.GetStream("https://training.example", "/training/gettestpaper.html", new RestSharp.JsonParameter("examRecordId", Id));
+                var stream = await WebApiClient.GetStream(WebApiClient.TrainingUrl, "/training/gettestpaper.html", new RestSharp.JsonParameter("examRecordId", Id));
                 // The bytes are wrapped in a fresh MemoryStream, so every reload replaces the
                 // stream the viewer binds to.
                 PdfDocumentStream = new MemoryStream(stream);

@@ -36,7 +36,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
                 // This uses a different host from the API client's default paths and sends the id
                 // under a lowercase-first parameter name.
-                var stream = await WebApiClient.GetStream("https://training.example", "/CertificatePDFHandler.ashx", new RestSharp.JsonParameter("trainingPlanRegisterId", TrainingPlanRegisterId));
+                var stream = await WebApiClient.GetStream(WebApiClient.TrainingUrl, "/CertificatePDFHandler.ashx", new RestSharp.JsonParameter("trainingPlanRegisterId", TrainingPlanRegisterId));
                 PdfDocumentStream = new MemoryStream(stream);
             }
             catch (Exception ex)

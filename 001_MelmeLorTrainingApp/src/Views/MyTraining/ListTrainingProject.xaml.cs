@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using MelmeLor.Training.App.Helpers;
 using MelmeLor.Training.App.Models;
 using MelmeLor.Training.App.ViewModels;
 using Xamarin.CommunityToolkit.Effects;

@@ -4,14 +4,12 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using MelmeLor.Training.App.Common.AuthorizationVerify;
-using MelmeLor.Training.App.Common.LocalStorage;
-using MelmeLor.Training.App.Common.RemoteVisit;
 using MelmeLor.Training.App.ViewModels.MyTraining;
 using MelmeLor.Training.App.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Xamarin.Forms.PlatformConfiguration;
 
 namespace MelmeLor.Training.App.Views.MyTraining
 {
@@ -29,7 +27,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
         public PlayerPDFPage()
         {
             InitializeComponent();
-            Page.SetUseSafeArea(On<iOS>(), true);
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<iOS>(), true);
 
             // 文档加载完毕执行
             pdfViewerControl.DocumentLoaded += PdfViewerControl_DocumentLoaded;

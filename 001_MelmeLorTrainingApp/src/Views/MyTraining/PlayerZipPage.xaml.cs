@@ -3,6 +3,7 @@ using System;
 using MelmeLor.Training.App.Common.AuthorizationVerify;
 using MelmeLor.Training.App.ViewModels.MyTraining;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 

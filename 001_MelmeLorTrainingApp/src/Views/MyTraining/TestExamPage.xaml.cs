@@ -14,6 +14,8 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
         public TestExamPage()
         {
+            // InitializeComponent also creates the page's view model, declared in XAML, so none is
+            // assigned here.
             InitializeComponent();
 
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);

@@ -1,6 +1,5 @@
 using MelmeLor.Training.App.Models;
 using MelmeLor.Training.App.ViewModels.MyTraining;
-using MelmeLor.Training.App.Views.MyTraining.PlayerDescription.Exam;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using Xamarin.Forms;
