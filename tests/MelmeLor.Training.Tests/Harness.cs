@@ -157,6 +157,34 @@ namespace MelmeLor.Training.Tests
             entry.Text = text;
         });
 
+        /// <summary>Launches the app and signs in through the login page.</summary>
+        public static Phone SignedIn(string account = "alice", string password = "alice123")
+        {
+            var phone = Launch();
+            phone.On<MelmeLor.Training.App.Views.LoginPage>();
+            phone.Type(phone.Named<Entry>("AccountEntry"), account);
+            phone.Type(phone.Named<Entry>("PasswordEntry"), password);
+            phone.Tap(phone.Button("登录"));
+            phone.On<MelmeLor.Training.App.Views.HomePage>();
+            return phone;
+        }
+
+        /// <summary>Taps the tab with that title in the tab bar.</summary>
+        public void Tab(string title) => Ui(() =>
+        {
+            var item = Shell.Current.CurrentItem;
+            item.CurrentItem = item.Items.Single(s => s.Title == title);
+        });
+
+        /// <summary>Scrolls the list to its end: the list asks its load-more command when it can run.</summary>
+        public void LoadMore(Syncfusion.ListView.XForms.SfListView list) => Ui(() =>
+        {
+            if (list.LoadMoreCommand.CanExecute(list.LoadMoreCommandParameter)) list.LoadMoreCommand.Execute(list.LoadMoreCommandParameter);
+        });
+
+        /// <summary>The items the list on the top page shows, once it shows at least one.</summary>
+        public List<T> Items<T>() where T : Element => WaitFor(() => { var items = Tree(Page).OfType<T>().ToList(); return items.Count > 0 ? items : null; });
+
         public void Tap(SfButton button) => Ui(() => ((IButtonController)button).SendClicked());
 
         /// <summary>Whether the button can be tapped: it is enabled and its command can run.</summary>
