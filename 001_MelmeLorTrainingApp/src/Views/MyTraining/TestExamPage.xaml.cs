@@ -28,6 +28,9 @@ namespace MelmeLor.Training.App.Views.MyTraining
             htmlContent.OnNavigationStarted += (HtmlContent_OnNavigationStarted);
 
             htmlContent.BaseUrl = "https://h5.example";
+
+            // The answer sheet shows each group with one button per question.
+            AnswerSheet.ItemTemplate = AnswerSheetTemplate;
         }
 
         private void HtmlContent_OnNavigationStarted(object sender, Xam.Plugin.WebView.Abstractions.Delegates.DecisionHandlerDelegate e)
