@@ -203,6 +203,7 @@ public class Store
     /// <summary>Every registration has one training record per material of its plan.</summary>
     void CompleteRecords(Registration registration)
     {
+        foreach (var record in registration.Records.Where(r => r.Id == 0)) record.Id = NewId();
         foreach (var material in PlanOf(registration).Materials.Where(m => registration.Records.All(r => r.MaterialId != m)))
         {
             registration.Records.Add(new Record { Id = NewId(), MaterialId = material });

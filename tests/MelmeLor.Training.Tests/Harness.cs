@@ -125,7 +125,7 @@ namespace MelmeLor.Training.Tests
             {
                 var value = Ui(probe);
                 if (value != null) return value;
-                Assert.True(DateTime.UtcNow < until, "timed out waiting on the screen");
+                Assert.True(DateTime.UtcNow < until, $"timed out waiting on the screen: {Ui(() => Page?.GetType().Name)} is up; alerts: {string.Join(" | ", Device.Screen.Alerts.Select(a => a.Message))}; errors: {string.Join(" | ", Device.MainLoop.Errors)}");
                 Thread.Sleep(50);
             }
         }
