@@ -69,7 +69,7 @@ public static class Server
 
     static void Map(WebApplication app, Store store)
     {
-        // A missing, unknown, refreshed or expired token gets 401; one that a newer login replaced
+        // A missing, unknown or expired token gets 401; one that a newer login replaced
         // gets 401 with forced_offline.
         IResult Authorized(HttpContext ctx, Form form, Func<HttpContext, Form, User, IResult> handler)
         {
@@ -79,7 +79,7 @@ public static class Server
             var user = token == null ? null : store.Users.FirstOrDefault(u => u.Id == token.UserId && !u.Destroyed);
             if (token?.Replaced == true)
                 return Results.Json(Envelope(null, "您的账号已在其他设备登录，您已被强制下线。", true, 401, true), statusCode: 401);
-            if (user == null || token.Refreshed || token.ExpiresUtc <= DateTime.UtcNow)
+            if (user == null || token.ExpiresUtc <= DateTime.UtcNow)
                 return Results.Json(Envelope(null, "授权已失效", true, 401), statusCode: 401);
             return handler(ctx, form, user);
         }

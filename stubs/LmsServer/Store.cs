@@ -166,7 +166,7 @@ public class Token
     public long UserId { get; set; }
     /// <summary>Set when a newer login of the same user replaced this token.</summary>
     public bool Replaced { get; set; }
-    /// <summary>Set when a refresh gave out the token that follows this one.</summary>
+    /// <summary>Set when a refresh gave out the token that follows this one: its refresh token is spent.</summary>
     public bool Refreshed { get; set; }
 }
 

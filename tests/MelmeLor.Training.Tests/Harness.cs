@@ -193,6 +193,6 @@ namespace MelmeLor.Training.Tests
         public AlertArguments Alert(string text, int seconds = 20) => WaitFor(() => Device.Screen.Alerts.FirstOrDefault(a => a.Message?.Contains(text) == true), seconds);
 
         /// <summary>Waits for the alert and answers it with its accept (true) or cancel button.</summary>
-        public void Answer(string text, bool accept = true) => Device.Screen.Answer(Alert(text), accept);
+        public void Answer(string text, bool accept = true, int seconds = 20) => Device.Screen.Answer(Alert(text, seconds), accept);
     }
 }

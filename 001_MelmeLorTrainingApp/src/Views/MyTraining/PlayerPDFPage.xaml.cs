@@ -162,6 +162,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
             var dataModel = BindingContext as PlayerPDFViewModel;
             if (dataModel != null)
             {
+                SetSummaryInfo();
                 StartCountdown();
                 if (dataModel.PlayPdfDataModel.PdfPageIndex > 1)
                 {
