@@ -390,7 +390,6 @@ public static class Server
             var (record, learning) = OwnLearning(user, f.Long("learningRecordId"));
             if (learning == null) return Error("学习记录不存在");
             Complete(record, learning);
-            record.PrevPlayTime = 0;
             return Ok("", "恭喜您，已完整观看本视频！");
         });
         Api("POST", "/api/service/saveSnapshot", (ctx, f, user) =>

@@ -1,7 +1,8 @@
 // Stand-in for Octane.Xamarin.Forms.VideoPlayer, which cannot be had here. The player fetches the
 // media at Source over HTTP and takes its length from the MP4's movie header (mvhd: duration over
 // timescale). While playing, CurrentTime advances once a second on the main loop, TimeElapsed is
-// raised every TimeElapsedInterval seconds, and at the end the state becomes Completed.
+// raised every TimeElapsedInterval seconds, and at the end the state becomes Completed. Like the
+// real player it starts playing when it is given a Source (AutoPlay).
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -31,7 +32,8 @@ namespace Octane.Xamarin.Forms.VideoPlayer
 {
     public class VideoPlayer : View
     {
-        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(string), typeof(VideoPlayer), null);
+        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(string), typeof(VideoPlayer), null,
+            propertyChanged: (b, o, n) => { if (((VideoPlayer)b).AutoPlay) ((VideoPlayer)b).Play(); });
         public static readonly BindableProperty IsLoadingProperty = BindableProperty.Create(nameof(IsLoading), typeof(bool), typeof(VideoPlayer), false);
 
         Task<TimeSpan> length;
@@ -40,6 +42,7 @@ namespace Octane.Xamarin.Forms.VideoPlayer
 
         public string Source { get => (string)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public bool IsLoading { get => (bool)GetValue(IsLoadingProperty); private set => SetValue(IsLoadingProperty, value); }
+        public bool AutoPlay { get; set; } = true;
         public int Volume { get; set; }
         public int TimeElapsedInterval { get; set; }
         public bool DisplayControls { get; set; }

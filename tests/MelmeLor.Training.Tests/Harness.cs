@@ -48,6 +48,18 @@ namespace MelmeLor.Training.Tests
 
         public string Url { get; }
         public Store Store { get; }
+
+        /// <summary>Waits until the server's data meets the condition: the app's last calls may still be on their way.</summary>
+        public void Until(Func<Store, bool> condition, int seconds = 10)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            while (true)
+            {
+                lock (Store) if (condition(Store)) return;
+                Assert.True(DateTime.UtcNow < until, "timed out waiting on the server");
+                Thread.Sleep(50);
+            }
+        }
     }
 
     /// <summary>
