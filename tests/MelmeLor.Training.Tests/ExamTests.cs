@@ -111,6 +111,22 @@ namespace MelmeLor.Training.Tests
         }
 
         [Fact]
+        public void The_exam_submits_itself_when_its_time_runs_out()
+        {
+            var lms = CourseListTests.Confirmed(1003);
+            lms.Store.Materials.Single(m => m.Id == 4).QuizTime = 1;
+            Phone.Run(GetType(), nameof(TimeRunsOut));
+            Assert.Equal(0, CourseListTests.Course(lms, 1003, 4).Exams.Single().Score);
+        }
+
+        public static void TimeRunsOut()
+        {
+            var (phone, vm) = StartExam();
+            phone.WaitUntil(() => vm.Minutes == "00" && vm.Seconds != "00");
+            phone.On<TestExamResultFalsePage>(75);
+        }
+
+        [Fact]
         public void Leaving_the_exam_asks_first()
         {
             CourseListTests.Confirmed(1003);
@@ -120,6 +136,7 @@ namespace MelmeLor.Training.Tests
         public static void LeaveExam()
         {
             var (phone, vm) = StartExam();
+            phone.WaitUntil(() => vm.TimeRuning);
             phone.Tap(phone.Named<SfButton>("backButton"));
             phone.Answer("你确定要退出考试吗？", false);
             Assert.IsType<TestExamPage>(phone.Page);

@@ -32,6 +32,27 @@ namespace MelmeLor.Training.Tests
         }
 
         [Fact]
+        public void With_no_trainings_home_shows_the_empty_view_until_a_pull_finds_one()
+        {
+            var lms = new Lms();
+            var bob = lms.Store.Users.Single(u => u.Account == "bob");
+            lms.Store.Registrations.RemoveAll(r => r.UserId == bob.Id);
+            System.Action register = () => { lock (lms.Store) lms.Store.Register(lms.Store.Plans.Single(p => p.Id == 2), bob); };
+            Phone.Run(GetType(), nameof(EmptyThenPull), register);
+        }
+
+        public static void EmptyThenPull(System.Action register)
+        {
+            var phone = Phone.SignedIn("bob", "bob123");
+            var empty = phone.Find<MelmeLor.Training.App.Controls.EmptyView>();
+            phone.WaitUntil(() => empty.IsVisible);
+            register();
+            phone.Ui(() => phone.Page.FindByName<MelmeLor.Training.App.Controls.PullToRefresh>("MyListView").Pull());
+            Assert.Single(phone.Items<MyTrainingCardViewTemplate>());
+            phone.WaitUntil(() => !empty.IsVisible);
+        }
+
+        [Fact]
         public void A_plan_outside_its_period_shows_the_servers_message()
         {
             new Lms();
