@@ -242,12 +242,17 @@ public class Store
     public Token Issue(User user)
     {
         foreach (var old in Tokens.Where(t => t.UserId == user.Id)) old.Replaced = true;
+        return NewToken(user.Id);
+    }
+
+    Token NewToken(long userId)
+    {
         var token = new Token
         {
             AccessToken = RandomNumberGenerator.GetHexString(32),
             RefreshToken = RandomNumberGenerator.GetHexString(32),
             ExpiresUtc = DateTime.UtcNow.AddSeconds(TokenSeconds),
-            UserId = user.Id,
+            UserId = userId,
         };
         Tokens.Add(token);
         return token;
@@ -258,15 +263,7 @@ public class Store
         var token = Tokens.FirstOrDefault(t => t.RefreshToken == refreshToken && !t.Replaced && !t.Refreshed && t.ExpiresUtc > DateTime.UtcNow);
         if (token == null) return null;
         token.Refreshed = true;
-        var next = new Token
-        {
-            AccessToken = RandomNumberGenerator.GetHexString(32),
-            RefreshToken = RandomNumberGenerator.GetHexString(32),
-            ExpiresUtc = DateTime.UtcNow.AddSeconds(TokenSeconds),
-            UserId = token.UserId,
-        };
-        Tokens.Add(next);
-        return next;
+        return NewToken(token.UserId);
     }
 
     /// <summary>The opaque key of a registration's certificate.</summary>
