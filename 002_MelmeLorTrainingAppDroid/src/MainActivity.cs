@@ -1,5 +1,7 @@
 using Android.App;
+using Android.Content.PM;
 using Android.OS;
+using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 namespace MelmeLor.Training.App.Droid
@@ -20,6 +22,9 @@ namespace MelmeLor.Training.App.Droid
 
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
             LoadApplication(new App());
+
+            // The players send "indext" 0 (landscape) when they come up and 1 (portrait) when they go.
+            MessagingCenter.Subscribe<string, int>(this, "indext", (sender, index) => RequestedOrientation = (ScreenOrientation)index);
         }
     }
 }

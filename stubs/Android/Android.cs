@@ -91,6 +91,8 @@ namespace Android.Content.PM
 
     public enum Permission { Denied = -1, Granted = 0 }
 
+    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+
     public class PackageInfo
     {
         public string VersionName { get; set; }
@@ -219,6 +221,7 @@ namespace Android.App
         public Android.Views.View CurrentFocus => Device.Current.Keyboard.Focused == null ? null : Window.DecorView;
         public Android.Views.Window Window { get; } = new Android.Views.Window();
         public bool IsFinishing { get; private set; }
+        public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
 

@@ -108,6 +108,9 @@ namespace MelmeLor.Training.Tests
             phone.Tap(phone.Button("提交试卷"));
             phone.Answer("你确定要提交吗？");
             phone.On<TestExamResultFalsePage>();
+            phone.Tap(phone.Named<SfButton>("backButton"));
+            phone.On<ExamSummaryPage>();
+            Assert.DoesNotContain(phone.Ui(() => Shell.Current.Navigation.NavigationStack.ToList()), p => p is TestExamPage);
         }
 
         [Fact]
@@ -124,6 +127,8 @@ namespace MelmeLor.Training.Tests
             var (phone, vm) = StartExam();
             phone.WaitUntil(() => vm.Minutes == "00" && vm.Seconds != "00");
             phone.On<TestExamResultFalsePage>(75);
+            phone.Ui(() => Shell.Current.SendBackButtonPressed());
+            phone.On<ExamSummaryPage>();
         }
 
         [Fact]

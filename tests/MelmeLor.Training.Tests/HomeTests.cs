@@ -1,8 +1,10 @@
 using System.Linq;
 using FFImageLoading.Forms;
 using MelmeLor.Training.App.Models;
+using MelmeLor.Training.App.ViewModels.TrainingRecord;
 using MelmeLor.Training.App.Views;
 using MelmeLor.Training.App.Views.MyTraining;
+using MelmeLor.Training.App.Views.TrainingRecord;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xam.Plugin.WebView.Abstractions;
@@ -27,7 +29,12 @@ namespace MelmeLor.Training.Tests
             var banners = phone.Ui(() => phone.Page.FindByName<CarouselView>("BannerView").ItemsSource.Cast<CachedImage>().Select(i => ((UriImageSource)i.Source).Uri.AbsolutePath).ToList());
             Assert.Equal(new[] { "/images/banner1.png", "/images/banner2.png", "/images/banner3.png" }, banners);
             var first = cards.Single(c => phone.Ui(() => ((MyTrainingDataModel)c.BindingContext).Id) == 1001);
-            phone.Tap(phone.Find<Syncfusion.XForms.Buttons.SfButton>(b => b.Text == "去培训" && b.BindingContext == first.BindingContext));
+            phone.Tap(phone.Find<Syncfusion.XForms.Buttons.SfButton>(b => b.Text == "查看" && b.BindingContext == first.BindingContext));
+            var detail = (TrainingRecordDetailViewModel)phone.On<TrainingRecordDetailPage>().BindingContext;
+            phone.WaitUntil(() => detail.Id == 1001 && detail.DataList?.Any(d => d.TrainingMaterial == "消防知识视频") == true);
+            phone.Tap(phone.Button("\uE600"));
+            phone.On<HomePage>();
+            phone.Tap(phone.Find<Syncfusion.XForms.Buttons.SfButton>(b => b.Text == "去培训" && ((MyTrainingDataModel)b.BindingContext).Id == 1001));
             phone.On<ConfirmTrainingPage>();
         }
 

@@ -1,6 +1,8 @@
 using System.Linq;
+using Android.Content.PM;
 using System.Net.Http;
 using MelmeLor.Training.App.Controls;
+using MelmeLor.Training.App.Droid;
 using MelmeLor.Training.App.Views.MyTraining;
 using MelmeLor.Training.App.Views.MyTraining.PlayerDescription;
 using Rg.Plugins.Popup.Services;
@@ -35,6 +37,7 @@ namespace MelmeLor.Training.Tests
         public static void WatchToEnd()
         {
             var (phone, player) = OpenVideo();
+            phone.WaitUntil(() => MainActivity.ActivityInstance.RequestedOrientation == ScreenOrientation.Landscape);
             var quiz = phone.On<ExercisesTimePage>(10);
             Assert.Equal(4, phone.Ui(() => (int)player.CurrentTime.TotalSeconds));
             Assert.False(phone.Ui(() => player.DisplayControls));
@@ -43,6 +46,7 @@ namespace MelmeLor.Training.Tests
             phone.On<PlayerVideoPage>();
             phone.Answer("恭喜您，已完整观看本视频！", false, 30);
             phone.WaitUntil(() => PopupNavigation.Instance.PopupStack.Count == 0);
+            phone.WaitUntil(() => MainActivity.ActivityInstance.RequestedOrientation == ScreenOrientation.Portrait);
         }
 
         [Fact]
@@ -84,8 +88,10 @@ namespace MelmeLor.Training.Tests
             var page = phone.On<PlayerZipPage>();
             var url = phone.WaitFor(() => (Phone.Tree(page).OfType<WebView>().Single().Source as UrlWebViewSource)?.Url);
             phone.WaitUntil(() => ((MelmeLor.Training.App.ViewModels.MyTraining.PlayerZipViewModel)page.BindingContext).ReadyDataModel != null);
+            Assert.Equal(ScreenOrientation.Landscape, MainActivity.ActivityInstance.RequestedOrientation);
             phone.Tap(phone.Named<SfButton>("button"));
             phone.On<ExamSummaryPage>();
+            phone.WaitUntil(() => MainActivity.ActivityInstance.RequestedOrientation == ScreenOrientation.Portrait);
             return url;
         }
     }

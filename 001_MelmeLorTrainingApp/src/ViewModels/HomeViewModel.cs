@@ -13,7 +13,9 @@ using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Common.AuthorizationVerify;
 using MelmeLor.Training.App.Views;
 using MelmeLor.Training.App.Views.MyTraining;
+using MelmeLor.Training.App.Views.TrainingRecord;
 using MelmeLor.Training.App.ViewModels.MyTraining;
+using MelmeLor.Training.App.ViewModels.TrainingRecord;
 
 using RestSharp;
 
@@ -129,6 +131,7 @@ namespace MelmeLor.Training.App.ViewModels
                         // each row always opens its own training whatever parameter the binding
                         // passes.
                         item.TrainingCommand = new Command<MyTrainingDataModel>(async (p) => await OnTrainingCommand(item));
+                        item.ViewTrainingCommand = new Command<MyTrainingDataModel>(async (p) => await Shell.Current.GoToAsync($"{nameof(TrainingRecordDetailPage)}?{nameof(TrainingRecordDetailViewModel.Id)}={item.Id}"));
                     }
                     // A new collection replaces the old one instead of filling it, so the view
                     // rebinds once rather than raising one change per row.

@@ -13,7 +13,8 @@ using ZXing.Net.Mobile.Forms;
 namespace MelmeLor.Training.App.ViewModels.MyTraining
 {
     /// <summary>
-    /// BackCommand is bound but its handler does nothing.
+    /// BackCommand leaves the result page the way its 确定 button does: the submitted exam page is
+    /// dropped from the stack first, so going back lands on the page before the exam.
     /// </summary>
     public class ExamResultViewModel : BaseViewModel
     {
@@ -26,7 +27,8 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
         void OnBackCommandClicked(object obj)
         {
-
+            Utils.RemovePage(typeof(TestExamPage));
+            Shell.Current.Navigation.PopAsync(false);
         }
     }
 }

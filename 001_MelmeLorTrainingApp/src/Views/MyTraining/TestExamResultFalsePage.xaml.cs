@@ -34,11 +34,12 @@ namespace MelmeLor.Training.App.Views.MyTraining
         }
 
         /// <summary>
-        /// Returning false leaves hardware back to default handling.
+        /// The hardware back button leaves the way the back arrow does.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            return false;
+            ((ViewModels.MyTraining.ExamResultViewModel)BindingContext).BackCommand.Execute(null);
+            return true;
         }
     }
 }

@@ -37,8 +37,9 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
 		protected override bool OnBackButtonPressed()
         {
-			// Returning false lets the hardware back button go back as usual.
-			return false;
+			// The hardware back button leaves the way the back arrow does.
+			((ExamResultViewModel)BindingContext).BackCommand.Execute(null);
+			return true;
         }
 	}
 }
