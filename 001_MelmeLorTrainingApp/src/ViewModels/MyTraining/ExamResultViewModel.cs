@@ -13,8 +13,8 @@ using ZXing.Net.Mobile.Forms;
 namespace MelmeLor.Training.App.ViewModels.MyTraining
 {
     /// <summary>
-    /// BackCommand leaves the result page the way its 确定 button does: the submitted exam page is
-    /// dropped from the stack first, so going back lands on the page before the exam.
+    /// BackCommand leaves the result page (its 确定 button, back arrow and back key): the submitted
+    /// exam page is dropped from the stack first, so going back lands on the page before the exam.
     /// </summary>
     public class ExamResultViewModel : BaseViewModel
     {

@@ -27,10 +27,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
         void SfButton_OnClicked(object sender, EventArgs e)
         {
-            // The exam page sits beneath this one, so it is removed first; popping then returns
-            // past it instead of back into the finished exam.
-            Common.Utils.RemovePage(typeof(TestExamPage));
-            Shell.Current.Navigation.PopAsync(false);
+            ((ViewModels.MyTraining.ExamResultViewModel)BindingContext).BackCommand.Execute(null);
         }
 
         /// <summary>

@@ -29,10 +29,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
         void SfButton_OnClicked(System.Object sender, System.EventArgs e)
         {
-			// Drops the exam page from the stack before popping, so going back lands on the page
-			// before the exam instead of the exam itself.
-			Common.Utils.RemovePage(typeof(TestExamPage));
-			Shell.Current.Navigation.PopAsync(false);
+			((ExamResultViewModel)BindingContext).BackCommand.Execute(null);
 		}
 
 		protected override bool OnBackButtonPressed()
