@@ -1,6 +1,6 @@
 // Stand-in for the Android phone, which cannot be had here: its main loop, the app's manifest and
 // files, the soft keyboard, granted permissions, the intents handed to the system (such as the
-// package installer), and a launcher that does the OS's part: it creates the activity marked
+// package installer), airplane mode (no network while it is on), and a launcher that does the OS's part: it creates the activity marked
 // MainLauncher and drives its lifecycle.
 using System;
 using System.Collections.Concurrent;
@@ -45,6 +45,7 @@ namespace Android
         public ConcurrentDictionary<string, string> SharedFiles { get; } = new ConcurrentDictionary<string, string>();
         public List<Activity> Activities { get; } = new List<Activity>();
         public Screen Screen { get; } = new Screen();
+        public bool AirplaneMode { get; set; }
         public bool Killed { get; private set; }
 
         /// <summary>Starts the app of the given assembly as the launcher icon does.</summary>

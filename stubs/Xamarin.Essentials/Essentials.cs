@@ -17,14 +17,19 @@ namespace Xamarin.Essentials
 
     public struct DisplayInfo
     {
-        public DisplayInfo(double width, double height) { Width = width; Height = height; }
+        public DisplayInfo(double width, double height, double density) { Width = width; Height = height; Density = density; }
         public double Width { get; }
         public double Height { get; }
+        public double Density { get; }
     }
 
     public static class Connectivity
     {
+#if NET
+        public static NetworkAccess NetworkAccess => Android.Device.Current.AirplaneMode ? NetworkAccess.None : NetworkAccess.Internet;
+#else
         public static NetworkAccess NetworkAccess => Device(() => NetworkAccess.Internet);
+#endif
 
         internal static T Device<T>(Func<T> onDevice)
         {
@@ -59,7 +64,7 @@ namespace Xamarin.Essentials
     public static class DeviceDisplay
     {
         public static bool KeepScreenOn { get; set; }
-        public static DisplayInfo MainDisplayInfo => Connectivity.Device(() => new DisplayInfo(1080, 2340));
+        public static DisplayInfo MainDisplayInfo => Connectivity.Device(() => new DisplayInfo(1080, 2340, 3));
     }
 
     public static class Permissions

@@ -87,6 +87,14 @@ namespace MelmeLor.Training.Tests
             phone.Answer("请先完成考试后再提交。");
             Assert.True(phone.Enabled(Button(phone, "提交", "安全知识考试")));
 
+            // Submitting anyway without network shows why; the next try submits.
+            phone.Tap(Button(phone, "提交", "岗位操作课件"));
+            phone.Answer("你确定要提交吗？");
+            var anyway = phone.Alert("教材尚未完整学习，确定要提交吗？");
+            phone.Device.AirplaneMode = true;
+            phone.Device.Screen.Answer(anyway, true);
+            phone.Answer("网络未连接");
+            phone.Device.AirplaneMode = false;
             phone.Tap(Button(phone, "提交", "岗位操作课件"));
             phone.Answer("你确定要提交吗？");
             phone.Answer("教材尚未完整学习，确定要提交吗？");

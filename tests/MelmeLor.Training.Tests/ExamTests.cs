@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading;
 using MelmeLor.Training.App.Controls;
 using MelmeLor.Training.App.ViewModels.MyTraining;
 using MelmeLor.Training.App.Views.MyTraining;
@@ -129,6 +131,31 @@ namespace MelmeLor.Training.Tests
             phone.On<TestExamResultFalsePage>(75);
             phone.Ui(() => Shell.Current.SendBackButtonPressed());
             phone.On<ExamSummaryPage>();
+        }
+
+        [Fact]
+        public void Paging_an_exam_that_failed_to_load_leaves_the_page_as_it_is()
+        {
+            var lms = CourseListTests.Confirmed(1003);
+            Phone.Run(GetType(), nameof(ExamNotLoaded), (Action)(() => Monitor.Enter(lms.Store)), (Action)(() => Monitor.Exit(lms.Store)));
+        }
+
+        /// <summary>The network drops while the server is still making the paper, so the paper cannot load.</summary>
+        public static void ExamNotLoaded(Action holdServer, Action releaseServer)
+        {
+            var phone = CourseListTests.OpenCourses(1003, 1);
+            phone.Tap(CourseListTests.Button(phone, "考试", "安全知识考试"));
+            phone.On<ExamPopupPage>();
+            holdServer();
+            phone.Tap(phone.Button("确定"));
+            Thread.Sleep(1000);
+            phone.Device.AirplaneMode = true;
+            releaseServer();
+            phone.On<TestExamPage>();
+            phone.Answer("网络未连接");
+            phone.Tap(phone.Button("上一题"));
+            phone.Tap(phone.Button("下一题"));
+            Assert.IsType<TestExamPage>(phone.Page);
         }
 
         [Fact]

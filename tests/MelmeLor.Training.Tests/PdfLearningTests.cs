@@ -13,7 +13,7 @@ namespace MelmeLor.Training.Tests
     public class PdfLearningTests
     {
         /// <summary>Opens the PDF course of registration 1001 and waits for its document.</summary>
-        static (Phone, SfPdfViewer) Open(Phone phone)
+        internal static (Phone, SfPdfViewer) Open(Phone phone)
         {
             phone.Tap(CourseListTests.Button(phone, "学习", "安全生产基础"));
             phone.On<PdfPopupPage>();
@@ -30,6 +30,7 @@ namespace MelmeLor.Training.Tests
             var lms = CourseListTests.Confirmed(1001);
             var record = CourseListTests.Course(lms, 1001, 1);
             record.PdfPageIndex = 2;
+            lms.Store.Materials.Single(m => m.Id == 1).Points[0].StopTime = 3;
             Phone.Run(GetType(), nameof(Reading));
             Assert.Equal((2, 1, 1), (record.ViewCount, record.ViewCompletedCount, record.BeginToEndCount));
             Assert.NotNull(record.Learnings[0].End);
@@ -51,6 +52,8 @@ namespace MelmeLor.Training.Tests
             phone.Answer("问题未回答完毕！");
             phone.Ui(() => Phone.Tree(quiz).OfType<SfRadioButton>().First(r => r.Text == "A、保护头部").IsChecked = true);
             Assert.True(phone.Ui(() => Phone.Tree(quiz).OfType<Label>().Single(l => l.Text == "正确答案：A").IsVisible));
+            // Answered in the quiz's last second: it closes and does not also time out.
+            phone.WaitUntil(() => ((ExercisesTimeViewModel)quiz.BindingContext).CountDown == 1);
             phone.Tap(phone.Button("确定"));
 
             phone.On<CameraPage>(10);
@@ -60,6 +63,7 @@ namespace MelmeLor.Training.Tests
             phone.On<PlayerPDFPage>();
 
             phone.Answer("恭喜您，已完成本教材的学习！", seconds: 90);
+            Assert.DoesNotContain(phone.Device.Screen.Alerts, a => a.Message.Contains("未能在规定时间内"));
             phone.Tap(phone.Named<SfButton>("backButton"));
             phone.On<ExamSummaryPage>();
 

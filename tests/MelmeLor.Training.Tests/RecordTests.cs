@@ -65,6 +65,26 @@ namespace MelmeLor.Training.Tests
         }
 
         [Fact]
+        public void Finished_trainings_load_ten_at_a_time_and_a_failed_page_loads_again()
+        {
+            var lms = new Lms();
+            foreach (var plan in lms.Store.Plans.Where(p => p.End >= DateTime.Today)) plan.End = DateTime.Today.AddDays(-1);
+            Phone.Run(GetType(), nameof(LoadMoreAfterFailure), lms.Store.Registrations.Count(r => r.UserId == 1));
+        }
+
+        public static void LoadMoreAfterFailure(int finished)
+        {
+            var phone = Phone.SignedIn();
+            var list = OpenRecords(phone, 10);
+            phone.Device.AirplaneMode = true;
+            phone.LoadMore(list);
+            phone.Answer("网络未连接");
+            phone.Device.AirplaneMode = false;
+            phone.LoadMore(list);
+            phone.WaitUntil(() => list.ItemsSource.Cast<object>().Count() == finished);
+        }
+
+        [Fact]
         public void A_passed_training_shows_its_certificate_and_others_cannot()
         {
             new Lms();

@@ -94,6 +94,25 @@ namespace MelmeLor.Training.Tests
         }
 
         [Fact]
+        public void A_server_that_answers_not_found_is_named_in_the_alert()
+        {
+            var lms = new Lms();
+            System.Environment.SetEnvironmentVariable("LMS_API_URL", lms.Url + "/missing");
+            Phone.Run(GetType(), nameof(NotFound));
+        }
+
+        public static void NotFound()
+        {
+            var phone = Phone.Launch();
+            phone.On<LoginPage>();
+            phone.Type(phone.Named<Entry>("AccountEntry"), "alice");
+            phone.Type(phone.Named<Entry>("PasswordEntry"), "alice123");
+            phone.Tap(phone.Button("登录"));
+            phone.Answer("404 Not Found");
+            Assert.IsType<LoginPage>(phone.Page);
+        }
+
+        [Fact]
         public void Personal_center_shows_the_user_and_logs_out()
         {
             new Lms();

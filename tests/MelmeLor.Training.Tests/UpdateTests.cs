@@ -33,6 +33,23 @@ namespace MelmeLor.Training.Tests
         }
 
         [Fact]
+        public void A_failed_download_closes_its_popup()
+        {
+            var lms = new Lms();
+            lms.Store.AppVersion.FilePath = "/missing/com.belrerel.training.apk";
+            Phone.Run(GetType(), nameof(FailedDownload));
+        }
+
+        public static void FailedDownload()
+        {
+            var phone = Phone.Launch();
+            phone.Answer("检测到有新的版本，是否升级？");
+            phone.Answer("(404) Not Found");
+            phone.WaitUntil(() => PopupNavigation.Instance.PopupStack.Count == 0);
+            Assert.Empty(phone.Device.Intents);
+        }
+
+        [Fact]
         public void An_equal_version_raises_no_alert()
         {
             var lms = new Lms();

@@ -1,6 +1,7 @@
 using MelmeLor.Training.App.Models;
 using MelmeLor.Training.App.ViewModels.MyTraining;
 using System;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace MelmeLor.Training.App.Behaviors
@@ -139,16 +140,23 @@ namespace MelmeLor.Training.App.Behaviors
                                 {
                                     if (args.IsChecked.HasValue)
                                     {
+                                        // The entry holds every checked flag of the question, joined
+                                        // by ','. Unchecking the last one removes the entry.
+                                        var flags = ViewModel.ResponseResult.Find(a => a.Key == question.Id).Value?.Split(',').ToList() ?? new System.Collections.Generic.List<string>();
+                                        if (ViewModel.ResponseResult.Exists(a => a.Key == question.Id))
+                                        {
+                                            ViewModel.ResponseResult.Remove(ViewModel.ResponseResult.Find(a => a.Key == question.Id));
+                                        }
                                         if (args.IsChecked == true)
                                         {
-                                            if (ViewModel.ResponseResult.Exists(a => a.Key == question.Id))
-                                            {
-                                                ViewModel.ResponseResult.Remove(ViewModel.ResponseResult.Find(a => a.Key == question.Id));
-                                            }
-                                            ViewModel.ResponseResult.Add(
-                                                             new System.Collections.Generic.KeyValuePair<long, string>(question.Id, item.Flag));
+                                            flags.Add(item.Flag);
                                             label.IsVisible = true;
                                         }
+                                        else
+                                            flags.Remove(item.Flag);
+                                        if (flags.Count > 0)
+                                            ViewModel.ResponseResult.Add(
+                                                             new System.Collections.Generic.KeyValuePair<long, string>(question.Id, string.Join(",", flags)));
                                     }
                                 };
 

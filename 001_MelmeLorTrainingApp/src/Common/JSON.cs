@@ -85,10 +85,14 @@ namespace MelmeLor.Training.App.Common
             object result = JsonConvert.DeserializeObject(json);
 
             // A JSON string whose content is itself JSON is parsed a second time. For example,
-            // "\"{\\\"a\\\":1}\"" yields the object {"a":1}.
+            // "\"{\\\"a\\\":1}\"" yields the object {"a":1}. Plain text stays the string.
             if (result is string)
             {
-                result = JsonConvert.DeserializeObject(result.ToString());
+                try
+                {
+                    result = JsonConvert.DeserializeObject(result.ToString());
+                }
+                catch (JsonException) { }
             }
 
             // Produces plain Hashtable, ArrayList and CLR values instead of JToken trees.

@@ -38,6 +38,7 @@ namespace MelmeLor.Training.App.Common
             set
             {
                 // Null is stored as an empty string, which the getter reads back as no user.
+                _loginUser = value;
                 AppSettings.AddOrUpdateValue(nameof(LoginUser), value == null ? string.Empty : JSON.Serialize(value));
             }
         }

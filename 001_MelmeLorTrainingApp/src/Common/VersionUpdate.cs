@@ -23,12 +23,16 @@ namespace MelmeLor.Training.App.Common
             if (Device.RuntimePlatform == Device.iOS) { return null; }
             if (Connectivity.NetworkAccess != NetworkAccess.Internet) { return null; }
             // .Result blocks the calling thread until the request finishes. An offline device
-            // returns null before any request is made.
-            var responseData = WebApiClient.GetAllowAnonymous<AppAutoUpdateDataModel>(@"/api/service/getAppVersion", new[]
+            // returns null before any request is made, and a failed request returns null too.
+            try
             {
-                new RestSharp.JsonParameter("platform", Device.RuntimePlatform)
-            }).Result;
-            return responseData.Data;
+                var responseData = WebApiClient.GetAllowAnonymous<AppAutoUpdateDataModel>(@"/api/service/getAppVersion", new[]
+                {
+                    new RestSharp.JsonParameter("platform", Device.RuntimePlatform)
+                }).Result;
+                return responseData.Data;
+            }
+            catch (Exception) { return null; }
         }
 
         /// <summary>
@@ -96,36 +100,41 @@ namespace MelmeLor.Training.App.Common
                 if (updateStopwatch.ElapsedMilliseconds >= 300000)
                 {
                     updateStopwatch.Reset();
-                    // While the alert is pending, the stopwatch stays stopped at zero, so no
-                    // second check starts until it is restarted.
+                    // While the check and its alert are pending, the stopwatch stays stopped at
+                    // zero, so no second check starts until it is restarted.
                     updateStopwatch.Stop();
-                    //获取最新的版本
-                    var data = GetNewVersion();
-                    //判断是否有新的版本
-                    var result = IsNewVersion(data);
-                    //判断是否是本地的操作返回的结果（导致程序退出）
-                    if (result && !BaseViewModel.IsShowUnauthorizedException)
+                    // The check blocks until the server answers, so it runs on a thread of its
+                    // own, as in CheckUpdate, and the timer's main-thread tick returns at once.
+                    new Thread(() =>
                     {
-                        DisplayAlertArgs args = new DisplayAlertArgs("检测到有新的版本，是否升级？", "立即升级", "稍后再说", async b =>
+                        //获取最新的版本
+                        var data = GetNewVersion();
+                        //判断是否有新的版本
+                        var result = IsNewVersion(data);
+                        //判断是否是本地的操作返回的结果（导致程序退出）
+                        if (result && !BaseViewModel.IsShowUnauthorizedException)
                         {
-                            if (b)
+                            DisplayAlertArgs args = new DisplayAlertArgs("检测到有新的版本，是否升级？", "立即升级", "稍后再说", async b =>
                             {
-                                await PopupNavigation.Instance.PushAsync(new DownloadPage(data));
-                                updateStopwatch.Restart();
-                            }
-                            else
-                            {
-                                // Declining makes the next tick return false, which ends the timer
-                                // for good.
-                                CheckUpdateRun = false;
-                            }
-                        });
-                        MessagingCenter.Send((AppShell)Application.Current.MainPage, "GLOBAL_MESSAGE_FLAG", args);
-                    }
-                    else
-                    {
-                        updateStopwatch.Restart();
-                    }
+                                if (b)
+                                {
+                                    await PopupNavigation.Instance.PushAsync(new DownloadPage(data));
+                                    updateStopwatch.Restart();
+                                }
+                                else
+                                {
+                                    // Declining makes the next tick return false, which ends the timer
+                                    // for good.
+                                    CheckUpdateRun = false;
+                                }
+                            });
+                            MessagingCenter.Send((AppShell)Application.Current.MainPage, "GLOBAL_MESSAGE_FLAG", args);
+                        }
+                        else
+                        {
+                            updateStopwatch.Restart();
+                        }
+                    }).Start();
                 }
                 return CheckUpdateRun;
             });

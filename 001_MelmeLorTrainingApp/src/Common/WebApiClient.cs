@@ -94,7 +94,8 @@ namespace MelmeLor.Training.App.Common
                     }
                     throw new UnauthorizedException("用户授权信息丢失，请登录后再操作。");
                 }
-                throw data.ErrorException;
+                // An HTTP error status carries no exception, so its status line is the message.
+                throw data.ErrorException ?? new Exception($"{(int)data.StatusCode} {data.StatusDescription}");
             });
         }
 
@@ -140,7 +141,8 @@ namespace MelmeLor.Training.App.Common
                     }
                     throw new UnauthorizedException("用户授权信息丢失，请登录后再操作。");
                 }
-                throw data.ErrorException;
+                // An HTTP error status carries no exception, so its status line is the message.
+                throw data.ErrorException ?? new Exception($"{(int)data.StatusCode} {data.StatusDescription}");
             });
         }
 
@@ -206,7 +208,7 @@ namespace MelmeLor.Training.App.Common
                 {
                     // A relative url is resolved against BaseSiteUrl, and an absolute url is used
                     // as is.
-                    WebClient client = new WebClient()
+                    using WebClient client = new WebClient()
                     {
                         Credentials = CredentialCache.DefaultCredentials,
                         BaseAddress = BaseSiteUrl
@@ -226,16 +228,17 @@ namespace MelmeLor.Training.App.Common
         {
             try
             {
-                return Task.Run(() =>
+                return Task.Run(async () =>
                 {
-                    WebClient client = new WebClient()
+                    using WebClient client = new WebClient()
                     {
                         Credentials = CredentialCache.DefaultCredentials,
                         BaseAddress = BaseSiteUrl
                     };
                     client.DownloadProgressChanged += (sender, args) => progressChanged?.Invoke(sender, args);
                     client.DownloadFileCompleted += (sender, args) => completed?.Invoke(sender, args);
-                    client.DownloadFile(url, fileName);
+                    // Only the asynchronous download raises the progress and completed events.
+                    await client.DownloadFileTaskAsync(url, fileName);
                 });
             }
             catch (Exception ex)
@@ -291,7 +294,8 @@ namespace MelmeLor.Training.App.Common
                     }
                     throw new UnauthorizedException("用户授权信息丢失，请登录后再操作。");
                 }
-                throw data.ErrorException;
+                // An HTTP error status carries no exception, so its status line is the message.
+                throw data.ErrorException ?? new Exception($"{(int)data.StatusCode} {data.StatusDescription}");
             });
         }
 
@@ -350,9 +354,9 @@ namespace MelmeLor.Training.App.Common
                     }
                     throw new UnauthorizedException("用户授权信息丢失，请登录后再操作。");
                 }
-                // Other failures are rethrown as a plain Exception carrying only RestSharp's error
-                // message.
-                throw new Exception(data.ErrorMessage);
+                // Other failures are rethrown as a plain Exception carrying RestSharp's error
+                // message, or the status line of an HTTP error status.
+                throw new Exception(data.ErrorMessage ?? $"{(int)data.StatusCode} {data.StatusDescription}");
             });
         }
     }

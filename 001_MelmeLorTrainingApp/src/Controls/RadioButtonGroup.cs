@@ -80,7 +80,8 @@ namespace MelmeLor.Training.App.Controls
         private static void OnSelectedValuePropertyChanged(BindableObject bindable, object oldVal, object newVal)
         {
             // Values are matched by their ToString text, so 1 and "1" select the same button. A
-            // null value leaves every button unchecked and raises no event.
+            // null value leaves every button unchecked and raises no event. Checking the button
+            // raises OnCheckedChanged once, through Radio_CheckedChanged.
             var layout = (RadioButtonGroup)bindable;
 
             foreach (View view in layout.Children)
@@ -92,7 +93,6 @@ namespace MelmeLor.Training.App.Controls
                     if (newVal != null && child.Value != null && child.Value.ToString() == newVal.ToString())
                     {
                         child.IsChecked = true;
-                        layout.OnCheckedChanged?.Invoke(child, new CheckedChangedEventArgs(child.IsChecked));
                         return;
                     }
                 }

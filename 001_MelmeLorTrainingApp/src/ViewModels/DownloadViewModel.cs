@@ -82,6 +82,9 @@ namespace MelmeLor.Training.App.ViewModels
 		{
 			if (e.Error != null)
 			{
+				// A failed download ends the update too, so the popup closes and a later update can start.
+				UpdateTaskRun = false;
+				_ = Shell.Current.Navigation.PopPopupAsync();
 				ShowExceptionMessage(e.Error);
 				return;
 			}

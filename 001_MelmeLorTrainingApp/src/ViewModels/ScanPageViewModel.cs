@@ -85,19 +85,27 @@ namespace MelmeLor.Training.App.ViewModels
             // RegisterId is only set by a successful scanValidate in Init, so OK must only be
             // reachable after that. Both branches pop the scan page first so it does not stay
             // underneath the next page.
+            // A failed request shows its message and leaves the scan page up.
             OKCommand = new Command(async () =>
             {
-                var apiResult = await WebApiClient.GET<ConfirmBaseInfoDataModel>("/api/service/getConfirmBaseInfo", new JsonParameter("registerId", RegisterId));
-                if (apiResult.Data.IsConfirmBaseInfo == true)
+                try
                 {
-                    await Shell.Current.Navigation.PopAsync();
-                    await Shell.Current.GoToAsync($"{nameof(ExamSummaryPage)}?{nameof(ExamSummaryViewModel.Id)}={RegisterId}");
-                }
-                else
-                {
-                    await Shell.Current.Navigation.PopAsync();
-                    await Shell.Current.GoToAsync($"{nameof(ConfirmTrainingPage)}?{nameof(ConfirmTrainingViewModel.Id)}={RegisterId}");
+                    var apiResult = await WebApiClient.GET<ConfirmBaseInfoDataModel>("/api/service/getConfirmBaseInfo", new JsonParameter("registerId", RegisterId));
+                    if (apiResult.Data.IsConfirmBaseInfo == true)
+                    {
+                        await Shell.Current.Navigation.PopAsync();
+                        await Shell.Current.GoToAsync($"{nameof(ExamSummaryPage)}?{nameof(ExamSummaryViewModel.Id)}={RegisterId}");
+                    }
+                    else
+                    {
+                        await Shell.Current.Navigation.PopAsync();
+                        await Shell.Current.GoToAsync($"{nameof(ConfirmTrainingPage)}?{nameof(ConfirmTrainingViewModel.Id)}={RegisterId}");
 
+                    }
+                }
+                catch (Exception ex)
+                {
+                    ShowExceptionMessage(ex);
                 }
 
 

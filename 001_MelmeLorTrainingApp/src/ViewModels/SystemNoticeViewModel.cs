@@ -110,8 +110,8 @@ namespace MelmeLor.Training.App.ViewModels
                 listView.IsBusy = true;
                 try
                 {
-                    // The index moves forward before the request. A failed page is not retried;
-                    // the next load asks for the page after it.
+                    // Advanced before the fetch and stepped back if it fails, so the next
+                    // load-more asks for the failed page again.
                     PageIndex++;
                     var data = await GetData();
                     foreach (var item in data)
@@ -119,6 +119,7 @@ namespace MelmeLor.Training.App.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    PageIndex--;
                     ShowExceptionMessage(ex);
                 }
                 finally

@@ -126,7 +126,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
                     if (photo != null)
                     {
-                        var stream = await photo.OpenReadAsync();
+                        using var stream = await photo.OpenReadAsync();
 
                         using (MemoryStream memory = new MemoryStream())
                         {

@@ -131,6 +131,8 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                                     await InitData();
                                 }
                             }));
+                        else
+                            ShowAlertMessage(responseData.Data.Message);
                     }
                     else
                     {
@@ -143,30 +145,41 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                             {
                                 if (!d)
                                     return;
-                                var submitResponse = await WebApiClient.POST<SubmitExamDataModel>("/api/service/submitTrainingRecord", new[] { new JsonParameter("trainingRecord", obj.Id) });
-                                if (submitResponse.Data.Code == 200)
-                                    ShowAlertMessage(new DisplayAlertArgs("提交成功！", async (c) =>
-                                    {
-                                        obj.IsSubmit = true;
-                                        ((Command)obj.SubmitCommand).ChangeCanExecute();
-                                        bool isAllSubmit = true;
-                                        foreach (var item in DataList)
+                                // A failed request is shown like any other error; this callback runs after
+                                // the outer try has ended.
+                                try
+                                {
+                                    var submitResponse = await WebApiClient.POST<SubmitExamDataModel>("/api/service/submitTrainingRecord", new[] { new JsonParameter("trainingRecord", obj.Id) });
+                                    if (submitResponse.Data.Code == 200)
+                                        ShowAlertMessage(new DisplayAlertArgs("提交成功！", async (c) =>
                                         {
-                                            if (item.Id != obj.Id && !item.IsSubmit)
+                                            obj.IsSubmit = true;
+                                            ((Command)obj.SubmitCommand).ChangeCanExecute();
+                                            bool isAllSubmit = true;
+                                            foreach (var item in DataList)
                                             {
-                                                isAllSubmit = false;
-                                                break;
+                                                if (item.Id != obj.Id && !item.IsSubmit)
+                                                {
+                                                    isAllSubmit = false;
+                                                    break;
+                                                }
                                             }
-                                        }
-                                        if (isAllSubmit)
-                                        {
-                                            await Shell.Current.GoToAsync(nameof(MyTrainingPage));
-                                        }
-                                        else
-                                        {
-                                            await InitData();
-                                        }
-                                    }));
+                                            if (isAllSubmit)
+                                            {
+                                                await Shell.Current.GoToAsync(nameof(MyTrainingPage));
+                                            }
+                                            else
+                                            {
+                                                await InitData();
+                                            }
+                                        }));
+                                    else
+                                        ShowAlertMessage(submitResponse.Data.Message);
+                                }
+                                catch (Exception ex)
+                                {
+                                    ShowExceptionMessage(ex);
+                                }
                             }));
                     }
                     #endregion

@@ -76,6 +76,11 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
             Device.StartTimer(new System.TimeSpan(0, 0, 0, 1, 0), () =>
             {
+                // Once OnSubmit has cleared TimeRuning, the next tick ends the timer without
+                // counting down, so a submission in the last second does not also time out.
+                if (!TimeRuning)
+                    return false;
+
                 // While paused, returning true keeps the timer alive, and current does not
                 // advance.
                 if (Stop)
@@ -90,8 +95,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                         MessagingCenter.Send<AppShell, string>((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG","cancel");
                     }));
                 }
-                // Returning false stops Device.StartTimer. OnSubmit sets TimeRuning to false, so
-                // the timer ends on its next tick.
+                // Returning false stops Device.StartTimer.
                 return TimeRuning;
             });
         }

@@ -218,8 +218,8 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 listView.IsBusy = true;
                 try
                 {
-                    // PageIndex is advanced before the fetch and is not rolled back on failure, so
-                    // a failed page is skipped on the next load-more.
+                    // Advanced before the fetch and stepped back if it fails, so the next
+                    // load-more asks for the failed page again.
                     PageIndex++;
                     var dataList = await GetData();
                     foreach (var item in dataList)
@@ -229,6 +229,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 }
                 catch (Exception ex)
                 {
+                    PageIndex--;
                     ShowExceptionMessage(ex);
                 }
                 finally

@@ -107,6 +107,8 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                     new JsonParameter("userId", Settings.LoginUser.Id)
                 });
                 PlayPdfDataModel = result.Data;
+                // The progress command's CanExecute reads the model, so it is asked again.
+                ShowProgressCommand.ChangeCanExecute();
 
                 byte[] fileBytes = await WebApiClient.DownloadFile(File);
                 PdfDocumentStream = new MemoryStream(fileBytes);

@@ -144,8 +144,9 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
         {
             if (obj is SfPopupLayout popup)
             {
-                // Anchors the popup to the bottom edge: y = display height minus popup height.
-                popup.Show(0, DeviceDisplay.MainDisplayInfo.Height - popup.Height);
+                // Anchors the popup to the bottom edge: y = display height minus popup height. The
+                // display height is in pixels, so it is divided by the density to get units.
+                popup.Show(0, DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density - popup.Height);
             }
         }
 
@@ -303,11 +304,11 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
         /// <summary>
         /// Steps back one question, crossing into the previous group's last question. At the very
-        /// first question it clamps and leaves the display unchanged.
+        /// first question, or before any exam data has loaded, it leaves the display unchanged.
         /// </summary>
         private void PrevPager()
         {
-            if (!GroupDataModels.Any())
+            if (GroupDataModels == null || !GroupDataModels.Any())
             {
                 return;
             }
@@ -344,11 +345,11 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
         /// <summary>
         /// Steps forward one question, moving to the first question of the next group. At the last
-        /// question it clamps and leaves the display unchanged.
+        /// question, or before any exam data has loaded, it leaves the display unchanged.
         /// </summary>
         private void NextPager()
         {
-            if (!GroupDataModels.Any())
+            if (GroupDataModels == null || !GroupDataModels.Any())
             {
                 return;
             }

@@ -113,8 +113,8 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
                 listView.IsBusy = true;
                 try
                 {
-                    // The index is incremented before the request, so a failed page is skipped
-                    // rather than retried.
+                    // Advanced before the fetch and stepped back if it fails, so the next
+                    // load-more asks for the failed page again.
                     PageIndex++;
                     var data = await GetData();
                     foreach (var item in data)
@@ -122,6 +122,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
                 }
                 catch (Exception ex)
                 {
+                    PageIndex--;
                     ShowExceptionMessage(ex);
                 }
                 finally

@@ -93,8 +93,8 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
                 try
                 {
-                    // PageIndex is advanced before the request, so a failed fetch still leaves it
-                    // advanced and the next load asks for the page after.
+                    // Advanced before the fetch and stepped back if it fails, so the next
+                    // load-more asks for the failed page again.
                     PageIndex++;
 
                     var result = await GetData();
@@ -106,6 +106,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
                 }
                 catch (Exception ex)
                 {
+                    PageIndex--;
                     ShowExceptionMessage(ex);
                 }
                 finally

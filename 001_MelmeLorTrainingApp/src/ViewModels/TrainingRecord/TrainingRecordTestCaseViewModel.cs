@@ -106,8 +106,8 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
                 try
                 {
-                    // Incremented before the call, so an exception leaves the index one page ahead
-                    // of the loaded data.
+                    // Advanced before the fetch and stepped back if it fails, so the next
+                    // load-more asks for the failed page again.
                     PageIndex++;
 
                     var result = await GetData();
@@ -119,6 +119,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
                 }
                 catch (Exception ex)
                 {
+                    PageIndex--;
                     ShowExceptionMessage(ex);
                 }
                 finally

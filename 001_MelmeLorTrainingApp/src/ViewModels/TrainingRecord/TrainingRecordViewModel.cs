@@ -187,8 +187,8 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
                 try
                 {
-                    // Advanced before fetching; a failure leaves a gap in the pages already
-                    // loaded.
+                    // Advanced before the fetch and stepped back if it fails, so the next
+                    // load-more asks for the failed page again.
                     PageIndex++;
 
                     var result = await GetData();
@@ -200,6 +200,7 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
                 }
                 catch (Exception ex)
                 {
+                    PageIndex--;
                     ShowExceptionMessage(ex);
                 }
                 finally

@@ -22,7 +22,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
             InitializeComponent();
         }
 
-        void OnCardViewDismissed(object sender, DismissedEventArgs e)
+        async void OnCardViewDismissed(object sender, DismissedEventArgs e)
         {
             // The parent must be a Grid whose row definitions line up with its child order, or the
             // row index below points at the wrong row.
@@ -36,7 +36,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
             animation.Commit(this, "CardViewAnimation", 16, 200, Easing.Linear, (a, c) => this.Animate(), () => false);
             if (Device.RuntimePlatform == "UWP")
             {
-                Task.Delay(250);
+                await Task.Delay(250);
                 this.cardView.Opacity = 0;
             }
         }

@@ -18,7 +18,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
             InitializeComponent();
         }
 
-        void OnCardViewDismissed(System.Object sender, Syncfusion.XForms.Cards.DismissedEventArgs e)
+        async void OnCardViewDismissed(System.Object sender, Syncfusion.XForms.Cards.DismissedEventArgs e)
         {
             // The card's parent must be a Grid, and the card's child index is used as its row
             // index.
@@ -33,7 +33,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
             if (Device.RuntimePlatform == Device.UWP)
             {
-                Task.Delay(250);
+                await Task.Delay(250);
                 this.cardView.Opacity = 0;
             }
         }

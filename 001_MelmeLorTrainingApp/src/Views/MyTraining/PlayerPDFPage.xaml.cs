@@ -37,7 +37,9 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
             Stopwatch = new Stopwatch();
             // Unsubscribing first keeps only one handler, since every new page subscribes with the
-            // same MainPage subscriber and message.
+            // same MainPage subscriber and message. The subscription is left to the next player
+            // page to replace: removing it later, by subscriber and message, would remove that
+            // page's.
             MessagingCenter.Unsubscribe<AppShell, string>(Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG");
             MessagingCenter.Subscribe<AppShell, string>(Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", async (sender, args) =>
             {
@@ -61,10 +63,6 @@ namespace MelmeLor.Training.App.Views.MyTraining
             });
         }
         Stopwatch Stopwatch { get; }
-        ~PlayerPDFPage()
-        {
-            MessagingCenter.Unsubscribe<AppShell, string>(Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG");
-        }
 
         private void SetSummaryInfo()
         {

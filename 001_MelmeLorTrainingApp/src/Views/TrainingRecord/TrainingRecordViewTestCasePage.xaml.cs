@@ -26,7 +26,7 @@ namespace MelmeLor.Training.App.Views.TrainingRecord
 
         private void PdfViewerControl_DocumentLoaded(object sender, EventArgs args)
         {
-            if (this.BindingContext is ViewCertificateViewModel viewModel)
+            if (this.BindingContext is TrainingRecordViewTestCaseViewModel viewModel)
             {
                 viewModel.IsLoading = false;
             }

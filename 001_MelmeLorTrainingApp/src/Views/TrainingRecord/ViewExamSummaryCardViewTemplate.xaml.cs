@@ -18,7 +18,7 @@ namespace MelmeLor.Training.App.Views.TrainingRecord {
 
 
 
-        private void OnCardViewDismissed(object sender, DismissedEventArgs e) {
+        private async void OnCardViewDismissed(object sender, DismissedEventArgs e) {
 
             grid = this.cardView.Parent as Grid;
             childIndex = grid.Children.IndexOf(cardView);
@@ -32,7 +32,7 @@ namespace MelmeLor.Training.App.Views.TrainingRecord {
             heightAnimation.Commit(this, "CardViewAnimation", 16, 200, Easing.Linear, (a4, c4) => Animate(), () => false);
 
             if (Xamarin.Forms.Device.RuntimePlatform == "UWP") {
-                Task.Delay(250);
+                await Task.Delay(250);
                 cardView.Opacity = 0;
             }
         }

@@ -40,7 +40,7 @@ namespace MelmeLor.Training.App.Views.MyTraining.PlayerDescription
             await Navigation.PopPopupAsync();
             // Each field becomes a query parameter matching a PlayerPDFPage property name, so
             // renaming those properties changes the route.
-            await Shell.Current.GoToAsync($"{nameof(PlayerPDFPage)}?{nameof(PlayerPDFViewModel.Id)}={this.RecordDataModel.Id}&{nameof(PlayerPDFViewModel.PlanId)}={this.RecordDataModel.TrainingPlanId}&{nameof(PlayerPDFViewModel.UserId)}={this.RecordDataModel.UserId}&{nameof(PlayerPDFViewModel.File)}={this.RecordDataModel.FilePath}");
+            await Shell.Current.GoToAsync($"{nameof(PlayerPDFPage)}?{nameof(PlayerPDFViewModel.Id)}={this.RecordDataModel.Id}&{nameof(PlayerPDFViewModel.PlanId)}={this.RecordDataModel.TrainingPlanId}&{nameof(PlayerPDFViewModel.UserId)}={this.RecordDataModel.UserId}&{nameof(PlayerPDFViewModel.File)}={Uri.EscapeDataString(this.RecordDataModel.FilePath)}");
         }
     }
 }

@@ -44,7 +44,7 @@ namespace MelmeLor.Training.App.Views.MyTraining.PlayerDescription
 
             // The target page must read the query keys Id, PlanId, UserId and File.
             await Shell.Current.GoToAsync(
-            $"{nameof(PlayerZipPage)}?{nameof(this.RecordDataModel.Id)}={this.RecordDataModel.Id}&PlanId={this.RecordDataModel.TrainingPlanId}&{nameof(this.RecordDataModel.UserId)}={this.RecordDataModel.UserId}&{nameof(this.RecordDataModel.File)}={this.RecordDataModel.File}");
+            $"{nameof(PlayerZipPage)}?{nameof(this.RecordDataModel.Id)}={this.RecordDataModel.Id}&PlanId={this.RecordDataModel.TrainingPlanId}&{nameof(this.RecordDataModel.UserId)}={this.RecordDataModel.UserId}&{nameof(this.RecordDataModel.File)}={Uri.EscapeDataString(this.RecordDataModel.File)}");
         }
     }
 }
