@@ -1,7 +1,7 @@
 // Stand-in for the Android phone, which cannot be had here: its main loop, the app's manifest and
 // files, the soft keyboard, granted permissions, the intents handed to the system (such as the
-// package installer), airplane mode (no network while it is on), and a launcher that does the OS's part: it creates the activity marked
-// MainLauncher and drives its lifecycle.
+// package installer), airplane mode (no network while it is on), and a launcher that does the
+// OS's part: it creates the activity marked MainLauncher and drives its lifecycle.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

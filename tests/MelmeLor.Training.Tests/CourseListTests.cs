@@ -91,10 +91,7 @@ namespace MelmeLor.Training.Tests
             phone.Tap(Button(phone, "提交", "岗位操作课件"));
             phone.Answer("你确定要提交吗？");
             var anyway = phone.Alert("教材尚未完整学习，确定要提交吗？");
-            phone.Device.AirplaneMode = true;
-            phone.Device.Screen.Answer(anyway, true);
-            phone.Answer("网络未连接");
-            phone.Device.AirplaneMode = false;
+            phone.Offline(() => phone.Device.Screen.Answer(anyway, true));
             phone.Tap(Button(phone, "提交", "岗位操作课件"));
             phone.Answer("你确定要提交吗？");
             phone.Answer("教材尚未完整学习，确定要提交吗？");

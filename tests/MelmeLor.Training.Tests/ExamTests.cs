@@ -149,10 +149,8 @@ namespace MelmeLor.Training.Tests
             holdServer();
             phone.Tap(phone.Button("确定"));
             Thread.Sleep(1000);
-            phone.Device.AirplaneMode = true;
-            releaseServer();
+            phone.Offline(releaseServer);
             phone.On<TestExamPage>();
-            phone.Answer("网络未连接");
             phone.Tap(phone.Button("上一题"));
             phone.Tap(phone.Button("下一题"));
             Assert.IsType<TestExamPage>(phone.Page);

@@ -197,6 +197,15 @@ namespace MelmeLor.Training.Tests
         /// <summary>The items the list on the top page shows, once it shows at least one.</summary>
         public List<T> Items<T>() where T : Element => WaitFor(() => { var items = Tree(Page).OfType<T>().ToList(); return items.Count > 0 ? items : null; });
 
+        /// <summary>Does the act in airplane mode and answers the alert that says the network is off.</summary>
+        public void Offline(Action act)
+        {
+            Device.AirplaneMode = true;
+            act();
+            Answer("网络未连接");
+            Device.AirplaneMode = false;
+        }
+
         public void Tap(SfButton button) => Ui(() => ((IButtonController)button).SendClicked());
 
         /// <summary>Whether the button can be tapped: it is enabled and its command can run.</summary>

@@ -39,10 +39,7 @@ namespace MelmeLor.Training.Tests
             var list = OpenList(phone);
             Assert.Equal(10, phone.Items<MyTrainingCardViewTemplate>().Count);
             // A load-more without network fails; the next one fetches that page again.
-            phone.Device.AirplaneMode = true;
-            phone.LoadMore(list);
-            phone.Answer("网络未连接");
-            phone.Device.AirplaneMode = false;
+            phone.Offline(() => phone.LoadMore(list));
             phone.LoadMore(list);
             phone.WaitUntil(() => Rows(phone, list) == 13);
             phone.LoadMore(list);

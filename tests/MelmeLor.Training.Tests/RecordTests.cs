@@ -76,10 +76,7 @@ namespace MelmeLor.Training.Tests
         {
             var phone = Phone.SignedIn();
             var list = OpenRecords(phone, 10);
-            phone.Device.AirplaneMode = true;
-            phone.LoadMore(list);
-            phone.Answer("网络未连接");
-            phone.Device.AirplaneMode = false;
+            phone.Offline(() => phone.LoadMore(list));
             phone.LoadMore(list);
             phone.WaitUntil(() => list.ItemsSource.Cast<object>().Count() == finished);
         }

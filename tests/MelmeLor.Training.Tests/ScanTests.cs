@@ -45,11 +45,8 @@ namespace MelmeLor.Training.Tests
             Show(phone, "{\"Id\":20,\"Name\":\"现场扫码安全培训\"}");
             phone.WaitUntil(() => phone.Page.FindByName<Label>("ResultLabel").Text == "本次培训主题：[现场扫码安全培训]，请确认！");
             // OK without network shows why and stays on the scan page.
-            phone.Device.AirplaneMode = true;
-            phone.Tap(phone.Named<SfButton>("OKButton"));
-            phone.Answer("网络未连接");
+            phone.Offline(() => phone.Tap(phone.Named<SfButton>("OKButton")));
             Assert.IsType<ScanPage>(phone.Page);
-            phone.Device.AirplaneMode = false;
             phone.Tap(phone.Named<SfButton>("OKButton"));
             phone.On<ConfirmTrainingPage>();
             Assert.DoesNotContain(phone.Ui(() => Shell.Current.Navigation.NavigationStack.ToList()), p => p is ScanPage);

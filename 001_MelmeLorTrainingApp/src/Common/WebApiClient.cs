@@ -50,6 +50,12 @@ namespace MelmeLor.Training.App.Common
         }
 
         /// <summary>
+        /// An HTTP error status carries no exception or error message, so its status line, such
+        /// as "404 Not Found", describes the failure.
+        /// </summary>
+        static string StatusLine(IRestResponse data) => $"{(int)data.StatusCode} {data.StatusDescription}";
+
+        /// <summary>
         /// 匿名请求
         /// </summary>
         /// <typeparam name="T"></typeparam>
@@ -94,8 +100,7 @@ namespace MelmeLor.Training.App.Common
                     }
                     throw new UnauthorizedException("用户授权信息丢失，请登录后再操作。");
                 }
-                // An HTTP error status carries no exception, so its status line is the message.
-                throw data.ErrorException ?? new Exception($"{(int)data.StatusCode} {data.StatusDescription}");
+                throw data.ErrorException ?? new Exception(StatusLine(data));
             });
         }
 
@@ -141,8 +146,7 @@ namespace MelmeLor.Training.App.Common
                     }
                     throw new UnauthorizedException("用户授权信息丢失，请登录后再操作。");
                 }
-                // An HTTP error status carries no exception, so its status line is the message.
-                throw data.ErrorException ?? new Exception($"{(int)data.StatusCode} {data.StatusDescription}");
+                throw data.ErrorException ?? new Exception(StatusLine(data));
             });
         }
 
@@ -294,8 +298,7 @@ namespace MelmeLor.Training.App.Common
                     }
                     throw new UnauthorizedException("用户授权信息丢失，请登录后再操作。");
                 }
-                // An HTTP error status carries no exception, so its status line is the message.
-                throw data.ErrorException ?? new Exception($"{(int)data.StatusCode} {data.StatusDescription}");
+                throw data.ErrorException ?? new Exception(StatusLine(data));
             });
         }
 
@@ -356,7 +359,7 @@ namespace MelmeLor.Training.App.Common
                 }
                 // Other failures are rethrown as a plain Exception carrying RestSharp's error
                 // message, or the status line of an HTTP error status.
-                throw new Exception(data.ErrorMessage ?? $"{(int)data.StatusCode} {data.StatusDescription}");
+                throw new Exception(data.ErrorMessage ?? StatusLine(data));
             });
         }
     }
