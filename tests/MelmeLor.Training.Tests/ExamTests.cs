@@ -42,13 +42,19 @@ namespace MelmeLor.Training.Tests
         public void A_passed_exam_is_scored_by_the_server_from_the_answers_given()
         {
             var lms = CourseListTests.Confirmed(1003);
-            Phone.Run(GetType(), nameof(PassExam));
+            Phone.Run(GetType(), nameof(PassExam), (Action)(() => lms.Until(_ =>
+            {
+                // 防护手套 is option C of the multiple-choice question.
+                var saved = CourseListTests.Course(lms, 1003, 4).Exams.Single();
+                return saved.Answers.Any(a => saved.Paper[a.Key].Type == 2 && a.Value == "C");
+            })));
             var exam = CourseListTests.Course(lms, 1003, 4).Exams.Single();
             Assert.Equal(100, exam.Score);
             Assert.Equal("A,C", exam.Answers.Single(a => exam.Paper[a.Key].Type == 2).Value);
         }
 
-        public static void PassExam()
+        /// <summary>Between the two ticks of the multiple-choice question it waits, as a person does, until the server holds the first.</summary>
+        public static void PassExam(Action firstTickSaved)
         {
             var (phone, vm) = StartExam();
             Assert.Equal("一、单选题", phone.Ui(() => vm.Title));
@@ -63,6 +69,7 @@ namespace MelmeLor.Training.Tests
             Next(phone);
             Assert.Equal("二、多选题", phone.Ui(() => vm.Title));
             Choose(phone, "个人防护用品", "防护手套");
+            firstTickSaved();
             Choose(phone, "个人防护用品", "安全帽");
             var submit = phone.Button("提交试卷");
             Assert.False(phone.Enabled(submit));
