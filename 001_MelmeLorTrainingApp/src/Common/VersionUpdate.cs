@@ -75,7 +75,7 @@ namespace MelmeLor.Training.App.Common
                     });
                     // Requires MainPage to be AppShell. The alert itself is shown by whoever
                     // subscribes to this message.
-                    MessagingCenter.Send((AppShell)Application.Current.MainPage, "GLOBAL_MESSAGE_FLAG", args);
+                    MessagingCenter.Send((AppShell)Application.Current.MainPage, MessagingCenterNames.GLOBAL_MESSAGE_FLAG, args);
                 }
             });
             thread.Start();
@@ -128,7 +128,7 @@ namespace MelmeLor.Training.App.Common
                                     CheckUpdateRun = false;
                                 }
                             });
-                            MessagingCenter.Send((AppShell)Application.Current.MainPage, "GLOBAL_MESSAGE_FLAG", args);
+                            MessagingCenter.Send((AppShell)Application.Current.MainPage, MessagingCenterNames.GLOBAL_MESSAGE_FLAG, args);
                         }
                         else
                         {

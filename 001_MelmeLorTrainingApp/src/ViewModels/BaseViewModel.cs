@@ -313,17 +313,17 @@ namespace MelmeLor.Training.App.ViewModels
                 {
                     // Timeouts get a fixed text instead of the exception message; the return
                     // avoids sending a second alert.
-                    MessagingCenter.Send(Application.Current.MainPage as AppShell, "GLOBAL_MESSAGE_FLAG", new DisplayAlertArgs("网络连接超时", callback));
+                    MessagingCenter.Send(Application.Current.MainPage as AppShell, MessagingCenterNames.GLOBAL_MESSAGE_FLAG, new DisplayAlertArgs("网络连接超时", callback));
 
                     return;
                 } 
 
-                MessagingCenter.Send(Application.Current.MainPage as AppShell, "GLOBAL_MESSAGE_FLAG", new DisplayAlertArgs(ex?.Message, callback));
+                MessagingCenter.Send(Application.Current.MainPage as AppShell, MessagingCenterNames.GLOBAL_MESSAGE_FLAG, new DisplayAlertArgs(ex?.Message, callback));
             }
             else //全局统一显示异常信息
             {
                 // A null exception also lands here and sends a null message.
-                MessagingCenter.Send(Application.Current.MainPage as AppShell, "GLOBAL_MESSAGE_FLAG", new DisplayAlertArgs(ex?.Message, callback));
+                MessagingCenter.Send(Application.Current.MainPage as AppShell, MessagingCenterNames.GLOBAL_MESSAGE_FLAG, new DisplayAlertArgs(ex?.Message, callback));
             }
         }
 
@@ -336,7 +336,7 @@ namespace MelmeLor.Training.App.ViewModels
             // Alerts go through MessagingCenter with the AppShell as sender and the key
             // GLOBAL_MESSAGE_FLAG. A subscriber must use the same sender type, key and
             // DisplayAlertArgs. If MainPage is not an AppShell, the sender is null.
-            MessagingCenter.Send(Application.Current.MainPage as AppShell, "GLOBAL_MESSAGE_FLAG", args);
+            MessagingCenter.Send(Application.Current.MainPage as AppShell, MessagingCenterNames.GLOBAL_MESSAGE_FLAG, args);
         }
 
         /// <summary>

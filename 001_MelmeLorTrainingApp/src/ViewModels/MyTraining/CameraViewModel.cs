@@ -70,7 +70,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
                   ShowAlertMessage(new DisplayAlertArgs("未能在规定时间内完成拍照，本次学习无效。", (b) =>
                   {
-                      MessagingCenter.Send((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", "cancel");
+                      MessagingCenter.Send((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, "cancel");
                   }));
               });
         }
@@ -102,7 +102,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                     ShowAlertMessage(new DisplayAlertArgs("未能在规定时间内完成拍照，本次学习无效。", (b) =>
                     {
                         endTime = true;
-                        MessagingCenter.Send((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", "cancel");
+                        MessagingCenter.Send((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, "cancel");
                     }));
                 }
 
@@ -149,7 +149,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                         (b) =>
                     {
                         endTime = true;
-                        MessagingCenter.Send((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", "cancel");
+                        MessagingCenter.Send((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, "cancel");
                     }));
                 }
             }
@@ -158,7 +158,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 ShowAlertMessage(new DisplayAlertArgs("没有检测到摄像头，本次学习终止。", (b) =>
                 {
                     endTime = true;
-                    MessagingCenter.Send((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", "cancel");
+                    MessagingCenter.Send((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, "cancel");
                 }));
             }
         }
@@ -175,7 +175,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
                 endTime = true;
 
-                MessagingCenter.Send((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", "ok");
+                MessagingCenter.Send((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, "ok");
 
                 // The image is sent as a JPEG data URI tied to the learning record.
                 var result = await WebApiClient.POST<string>("/api/service/saveSnapshot", new RestSharp.JsonParameter("LearningRecordId", DataModel.LearningRecordId), new RestSharp.JsonParameter("Data", "data:image/jpeg;base64," + image));

@@ -63,7 +63,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
             this.TimeRuning = false;
             // Sends "ok" on the COUNT_DOWN_TIME_FLAG channel; the timeout path sends "cancel" on
             // the same channel instead.
-            MessagingCenter.Send<AppShell, string>((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG","ok");
+            MessagingCenter.Send<AppShell, string>((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG,"ok");
         }
         /// <summary>
         /// Ticks once a second. With total = 3, CountDown shows 3, 2, 1, 0, and the timeout fires
@@ -92,7 +92,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 {
                     TimeRuning = false;
                     ShowAlertMessage(new DisplayAlertArgs("未能在规定时间内回答问题，本次学习无效。",(b)=> {
-                        MessagingCenter.Send<AppShell, string>((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG","cancel");
+                        MessagingCenter.Send<AppShell, string>((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG,"cancel");
                     }));
                 }
                 // Returning false stops Device.StartTimer.

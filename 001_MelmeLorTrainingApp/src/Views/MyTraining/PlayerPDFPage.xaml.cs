@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
+using MelmeLor.Training.App.Common;
 using MelmeLor.Training.App.Common.AuthorizationVerify;
 using MelmeLor.Training.App.ViewModels.MyTraining;
 using MelmeLor.Training.App.Models;
@@ -40,8 +41,8 @@ namespace MelmeLor.Training.App.Views.MyTraining
             // same MainPage subscriber and message. The subscription is left to the next player
             // page to replace: removing it later, by subscriber and message, would remove that
             // page's.
-            MessagingCenter.Unsubscribe<AppShell, string>(Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG");
-            MessagingCenter.Subscribe<AppShell, string>(Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", async (sender, args) =>
+            MessagingCenter.Unsubscribe<AppShell, string>(Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG);
+            MessagingCenter.Subscribe<AppShell, string>(Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, async (sender, args) =>
             {
                 if (args == "ok")
                 {

@@ -48,8 +48,8 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
             // Unsubscribing first keeps a reopened page from stacking a second handler on the same
             // shell message.
-            MessagingCenter.Unsubscribe<AppShell, string>((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG");
-            MessagingCenter.Subscribe<AppShell, string>((AppShell)Application.Current.MainPage, "COUNT_DOWN_TIME_FLAG", async (sender, args) =>
+            MessagingCenter.Unsubscribe<AppShell, string>((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG);
+            MessagingCenter.Subscribe<AppShell, string>((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, async (sender, args) =>
             {
                 // "ok" closes only the top popup and resumes; "cancel" closes every popup,
                 // including this player.
