@@ -37,7 +37,7 @@ namespace MelmeLor.Training.App.Droid
             var file = new File(filePath);
             var intent = new Intent(Intent.ActionView);
 
-            if ((int)Build.VERSION.SdkInt >= 24)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 var uri = MyFileProvider.GetUriForFile(file);
                 intent.SetDataAndType(uri, "application/vnd.android.package-archive");

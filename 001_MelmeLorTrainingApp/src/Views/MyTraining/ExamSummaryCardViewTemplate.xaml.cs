@@ -34,7 +34,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
             // Row height goes from the card's height to 0 over 200 ms in 16 ms steps; the finished
             // callback then runs Animate.
             animation.Commit(this, "CardViewAnimation", 16, 200, Easing.Linear, (a, c) => this.Animate(), () => false);
-            if (Device.RuntimePlatform == "UWP")
+            if (Device.RuntimePlatform == Device.UWP)
             {
                 await Task.Delay(250);
                 this.cardView.Opacity = 0;

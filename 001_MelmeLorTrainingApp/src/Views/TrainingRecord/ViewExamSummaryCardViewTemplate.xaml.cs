@@ -31,14 +31,14 @@ namespace MelmeLor.Training.App.Views.TrainingRecord {
             // when it finishes.
             heightAnimation.Commit(this, "CardViewAnimation", 16, 200, Easing.Linear, (a4, c4) => Animate(), () => false);
 
-            if (Xamarin.Forms.Device.RuntimePlatform == "UWP") {
+            if (Xamarin.Forms.Device.RuntimePlatform == Device.UWP) {
                 await Task.Delay(250);
                 cardView.Opacity = 0;
             }
         }
 
         private void Animate() {
-            if (Device.RuntimePlatform != "iOS") {
+            if (Device.RuntimePlatform != Device.iOS) {
                 grid.RowDefinitions[childIndex].Height = cardView.Height;
             } else {
                 cardView.HeightRequest = 0;
