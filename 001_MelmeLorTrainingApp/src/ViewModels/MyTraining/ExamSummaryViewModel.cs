@@ -109,7 +109,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                             ShowAlertMessage(new DisplayAlertArgs("提交成功！", async (c) =>
                             {
                                 obj.IsSubmit = true;
-                                ((Command)obj.SubmitCommand).ChangeCanExecute();
+                                obj.SubmitCommand.ChangeCanExecute();
                                 // The row being submitted counts as done even before the list
                                 // reloads, so finishing the last open course goes back to
                                 // MyTrainingPage instead of reloading.
@@ -154,7 +154,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                                         ShowAlertMessage(new DisplayAlertArgs("提交成功！", async (c) =>
                                         {
                                             obj.IsSubmit = true;
-                                            ((Command)obj.SubmitCommand).ChangeCanExecute();
+                                            obj.SubmitCommand.ChangeCanExecute();
                                             bool isAllSubmit = true;
                                             foreach (var item in DataList)
                                             {

@@ -48,8 +48,8 @@ namespace MelmeLor.Training.App.Views.MyTraining
 
             // Unsubscribing first keeps a reopened page from stacking a second handler on the same
             // shell message.
-            MessagingCenter.Unsubscribe<AppShell, string>((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG);
-            MessagingCenter.Subscribe<AppShell, string>((AppShell)Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, async (sender, args) =>
+            MessagingCenter.Unsubscribe<AppShell, string>(Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG);
+            MessagingCenter.Subscribe<AppShell, string>(Application.Current.MainPage, MessagingCenterNames.COUNT_DOWN_TIME_FLAG, async (sender, args) =>
             {
                 // "ok" closes only the top popup and resumes; "cancel" closes every popup,
                 // including this player.
@@ -85,8 +85,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
         {
             if (e.CurrentState == PlayerState.Playing)
             {
-                var bind = BindingContext;
-                var model = bind as PlayerVideoViewModel;
+                var model = BindingContext as PlayerVideoViewModel;
                 if (model != null)
                 {
                     model.CloseLoading();
@@ -164,8 +163,7 @@ namespace MelmeLor.Training.App.Views.MyTraining
         private async void VideoElement_TimeElapsed(object sender, Octane.Xamarin.Forms.VideoPlayer.Events.VideoPlayerEventArgs e)
         {
             timeUpdate++;
-            var bind = BindingContext;
-            if (bind is PlayerVideoViewModel model)
+            if (BindingContext is PlayerVideoViewModel model)
             {
                 // Progress is sent about every ten ticks of the one-second interval rather than on
                 // every tick.

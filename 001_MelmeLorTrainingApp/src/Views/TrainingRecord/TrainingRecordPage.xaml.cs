@@ -22,9 +22,8 @@ namespace MelmeLor.Training.App.Views.TrainingRecord
         {
             base.OnAppearing();
 
-            // Data loads only when PageAuthorization.Verify() yields true; the result is cast to
-            // bool, so a null result throws instead of counting as denied.
-            if ((bool)await PageAuthorization.Verify())
+            // Data loads only when PageAuthorization.Verify() yields true.
+            if (await PageAuthorization.Verify())
             {
                 //加载数据
                 if (BindingContext is TrainingRecordViewModel viewmodle)

@@ -29,8 +29,7 @@ namespace MelmeLor.Training.App.Views.TrainingRecord
             // Drops ConfirmTrainingPage from the navigation stack before loading, so going back
             // skips it.
             Utils.RemovePage(typeof(ConfirmTrainingPage));
-            bool isAuth = await PageAuthorization.Verify();
-            if (isAuth)
+            if (await PageAuthorization.Verify())
             {
                 // The view model is created in XAML; data loads only after access is verified.
                 if (BindingContext is ExamSummaryViewModel viewModel)
