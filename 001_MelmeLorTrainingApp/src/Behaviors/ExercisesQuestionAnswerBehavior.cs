@@ -81,11 +81,11 @@ namespace MelmeLor.Training.App.Behaviors
                     label.Text = "正确答案：";
                     switch (question.Type)
                     {
-                        // Types 1 and 3 share the radio group, which allows one checked option at
-                        // a time. Type 2 adds its checkboxes straight to Layout, so any number can
-                        // be checked.
-                        case 1:
-                        case 3:
+                        // Single-choice and judgment questions share the radio group, which allows
+                        // one checked option at a time. Multiple-choice questions add their
+                        // checkboxes straight to Layout, so any number can be checked.
+                        case (int)ExamType.SingleChoice:
+                        case (int)ExamType.JudgmentalChoice:
                             Syncfusion.XForms.Buttons.SfRadioGroup radioGroup = new Syncfusion.XForms.Buttons.SfRadioGroup();
                             foreach (var item in question.ExercisesQuestionAnswers)
                             {
@@ -127,7 +127,7 @@ namespace MelmeLor.Training.App.Behaviors
                             }
                             Layout.Children.Add(radioGroup);
                             break;
-                        case 2:
+                        case (int)ExamType.Multiple:
                             foreach (var item in question.ExercisesQuestionAnswers)
                             {
                                 var checkbox = new Syncfusion.XForms.Buttons.SfCheckBox()
@@ -198,11 +198,11 @@ namespace MelmeLor.Training.App.Behaviors
         {
             switch (type)
             {
-                case 1:
+                case (int)ExamType.SingleChoice:
                     return "单选题";
-                case 2:
+                case (int)ExamType.Multiple:
                     return "多选题";
-                case 3:
+                case (int)ExamType.JudgmentalChoice:
                     return "判断题";
             }
             return string.Empty;
