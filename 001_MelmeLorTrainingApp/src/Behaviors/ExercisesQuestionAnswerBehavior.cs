@@ -60,13 +60,13 @@ namespace MelmeLor.Training.App.Behaviors
                     // Only questions after the first get a top gap.
                     if (index > 1)
                         questionWrap.Margin = new Thickness(0, 20, 0, 0);
-                    var questionTitiel = new Label()
+                    var questionTitle = new Label()
                     {
-                        Text = $"问题{index}【{GetQuestionTye(question.Type)}】",
+                        Text = $"问题{index}【{GetQuestionType(question.Type)}】",
                         FontSize = 14,
                         FontAttributes = FontAttributes.Bold,
                     };
-                    questionWrap.Children.Add(questionTitiel);
+                    questionWrap.Children.Add(questionTitle);
 
                     var questionBody = new Label()
                     {
@@ -194,7 +194,7 @@ namespace MelmeLor.Training.App.Behaviors
         /// <summary>
         /// Any type other than 1, 2 or 3 yields an empty name, so the title shows empty brackets.
         /// </summary>
-        string GetQuestionTye(int type)
+        string GetQuestionType(int type)
         {
             switch (type)
             {

@@ -51,10 +51,10 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                 // request is pending; the list is replaced as a whole after the response.
                 DataList?.Clear();
 
-                var pramers = new RestSharp.JsonParameter[] {
+                var parameters = new RestSharp.JsonParameter[] {
                     new RestSharp.JsonParameter("registerId",this.Id)
                 };
-                var response = await WebApiClient.GET<List<TrainingRecordDataModel>>("/api/service/getTrainingRecord", pramers);
+                var response = await WebApiClient.GET<List<TrainingRecordDataModel>>("/api/service/getTrainingRecord", parameters);
 
                 var modelData = response.Data;
                 // The lambdas capture item rather than the command parameter p, so each command

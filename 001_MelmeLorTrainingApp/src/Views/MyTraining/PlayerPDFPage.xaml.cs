@@ -118,19 +118,19 @@ namespace MelmeLor.Training.App.Views.MyTraining
                     // Matches on the tick counter, not elapsed time: time only advances on ticks
                     // that are not paused, so a trigger time counts unpaused seconds since the
                     // countdown began, and each value fires at most once.
-                    var dataModelid = dataModel.PlayPdfDataModel.ExercisesTimes.FirstOrDefault(a => a.TriggerTime == time);
-                    if(dataModelid!=null)
+                    var exercisesTime = dataModel.PlayPdfDataModel.ExercisesTimes.FirstOrDefault(a => a.TriggerTime == time);
+                    if(exercisesTime!=null)
                     {
-                        dataModelid.LearningRecordId = dataModel.PlayPdfDataModel.LearningRecordId;
-                        if (dataModelid.PointType == 1 && dataModelid.ExercisesQuestions.Count > 0)
+                        exercisesTime.LearningRecordId = dataModel.PlayPdfDataModel.LearningRecordId;
+                        if (exercisesTime.PointType == 1 && exercisesTime.ExercisesQuestions.Count > 0)
                         {
                             stopState = true; 
-                            PopupNavigation.Instance.PushAsync(new ExercisesTimePage(dataModelid), true);
+                            PopupNavigation.Instance.PushAsync(new ExercisesTimePage(exercisesTime), true);
                         }
-                        if (dataModelid.PointType == 2)
+                        if (exercisesTime.PointType == 2)
                         {
                             stopState = true;
-                            PopupNavigation.Instance.PushAsync(new CameraPage(dataModelid), true);
+                            PopupNavigation.Instance.PushAsync(new CameraPage(exercisesTime), true);
                         }
                     }
 

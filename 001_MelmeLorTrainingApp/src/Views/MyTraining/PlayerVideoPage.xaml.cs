@@ -30,9 +30,9 @@ namespace MelmeLor.Training.App.Views.MyTraining
         /// The record supplies the ids and file path that OnAppearing copies into the view model
         /// before loading data.
         /// </summary>
-        public PlayerVideoPage(TrainingRecordDataModel mode) : this()
+        public PlayerVideoPage(TrainingRecordDataModel model) : this()
         {
-            this._model = mode;
+            this._model = model;
         }
 
         private List<int> popTimes = new List<int>();

@@ -26,8 +26,8 @@ namespace MelmeLor.Training.App.Views.TrainingRecord
             if (await PageAuthorization.Verify())
             {
                 //加载数据
-                if (BindingContext is TrainingRecordViewModel viewmodle)
-                    await viewmodle.InitData();
+                if (BindingContext is TrainingRecordViewModel viewModel)
+                    await viewModel.InitData();
             }
         }
 
@@ -37,10 +37,10 @@ namespace MelmeLor.Training.App.Views.TrainingRecord
 
             // Leaving hides the filter and resets the view model, so the next visit starts closed
             // and reloads through InitData.
-            if (BindingContext is TrainingRecordViewModel viewmodle)
+            if (BindingContext is TrainingRecordViewModel viewModel)
             {
-                viewmodle.FilterVisible = false;
-                viewmodle.Reset();
+                viewModel.FilterVisible = false;
+                viewModel.Reset();
             }
         }
     }

@@ -29,7 +29,7 @@ namespace MelmeLor.Training.App.Views.TrainingRecord {
 
             // The animation ticks every 16 ms for 200 ms and does not repeat. Animate runs once
             // when it finishes.
-            heightAnimation.Commit(this, "CardViewAnimation", 16, 200, Easing.Linear, (a4, c4) => Animate(), () => false);
+            heightAnimation.Commit(this, "CardViewAnimation", 16, 200, Easing.Linear, (a, c) => Animate(), () => false);
 
             if (Xamarin.Forms.Device.RuntimePlatform == Device.UWP) {
                 await Task.Delay(250);
