@@ -100,14 +100,14 @@ namespace MelmeLor.Training.App.ViewModels
                     // Both requests start before either is awaited, so they run in parallel.
                     // WhenAll throws if either one fails, and the catch below reports it, so
                     // neither list is updated.
-                    var task1 = WebApiClient.GET<List<string>>("/api/service/getBanner");
-                    var task2 = WebApiClient.PostPager<MyTrainingDataModel>("/api/service/getMyTraining", PageIndex, PageSize);
-                    await Task.WhenAll(task1, task2);
+                    var bannerTask = WebApiClient.GET<List<string>>("/api/service/getBanner");
+                    var trainingTask = WebApiClient.PostPager<MyTrainingDataModel>("/api/service/getMyTraining", PageIndex, PageSize);
+                    await Task.WhenAll(bannerTask, trainingTask);
 
                     // Banner图片
-                    var result1 = await task1;
+                    var bannerResult = await bannerTask;
                     List<View> imgList = new List<View>();
-                    foreach (var item in result1.Data)
+                    foreach (var item in bannerResult.Data)
                     {
                         CachedImage img = new CachedImage()
                         {
@@ -123,8 +123,8 @@ namespace MelmeLor.Training.App.ViewModels
 
 
                     // 转训数据
-                    var result2 = await task2;
-                    List<MyTrainingDataModel> dataList = result2.Data;
+                    var trainingResult = await trainingTask;
+                    List<MyTrainingDataModel> dataList = trainingResult.Data;
                     foreach (MyTrainingDataModel item in dataList)
                     {
                         // The command captures the loop's item rather than its parameter p, so
@@ -170,8 +170,8 @@ namespace MelmeLor.Training.App.ViewModels
                 if (!apiResult.IsError)
                 {
                     // 验证是否已经确认基本信息
-                    var apiResult1 = await WebApiClient.GET<ConfirmBaseInfoDataModel>("/api/service/getConfirmBaseInfo", new JsonParameter("registerId", item.Id));
-                    if (apiResult1.Data.IsConfirmBaseInfo == true)
+                    var confirmInfo = await WebApiClient.GET<ConfirmBaseInfoDataModel>("/api/service/getConfirmBaseInfo", new JsonParameter("registerId", item.Id));
+                    if (confirmInfo.Data.IsConfirmBaseInfo == true)
                     {
                         await Shell.Current.GoToAsync($"{nameof(ExamSummaryPage)}?{nameof(ExamSummaryViewModel.Id)}={item.Id}");
                     }

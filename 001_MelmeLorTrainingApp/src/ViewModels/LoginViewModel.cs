@@ -80,20 +80,20 @@ namespace MelmeLor.Training.App.ViewModels
                     new JsonParameter("username", Account),
                     new JsonParameter("password", PassWord));
 
-                var result1 = apiResult.Data;
+                var authorization = apiResult.Data;
                 // A missing result or an empty token is treated as bad credentials. A failed user
                 // lookup shows the same message, so the user cannot tell the two cases apart.
-                if (result1 != null && !string.IsNullOrEmpty(result1.AccessToken))
+                if (authorization != null && !string.IsNullOrEmpty(authorization.AccessToken))
                 {
-                    var apiResult1 = await WebApiClient.GET<LoginUserDataModel>("/api/service/getUserInfo", result1.AccessToken);
-                    LoginUserDataModel user = apiResult1.Data;
+                    var userResult = await WebApiClient.GET<LoginUserDataModel>("/api/service/getUserInfo", authorization.AccessToken);
+                    LoginUserDataModel user = userResult.Data;
                     if (user != null)
                     {
 
                         // The token is stored on the user object before it is saved to Settings.
                         // Other view models read it from there, as in
                         // Settings.LoginUser.Authorization.AccessToken.
-                        user.Authorization = result1;
+                        user.Authorization = authorization;
                         Settings.LoginUser = user;
 
                         // The "//" prefix makes this an absolute Shell route, so the home page

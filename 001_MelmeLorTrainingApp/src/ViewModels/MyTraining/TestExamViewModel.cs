@@ -252,12 +252,12 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                     PrevPager();
                 }
 
-                var result2 = await WebApiClient.GET<TrainingRecordDataModel>("/api/service/getTrainingRecordById", new JsonParameter[]
+                var recordResult = await WebApiClient.GET<TrainingRecordDataModel>("/api/service/getTrainingRecordById", new JsonParameter[]
                 {
                     new JsonParameter("id", TrainingRecordId)
                 });
 
-                this.TrainingRecordDataModel = result2.Data;
+                this.TrainingRecordDataModel = recordResult.Data;
 
                 // The countdown starts only when a positive quiz time exists; a missing binding
                 // skips it.

@@ -36,10 +36,10 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
                 IsLoading = true;
 
-                var stream = await WebApiClient.GetStream(WebApiClient.TrainingUrl, "/training/gettestpaper.html", new RestSharp.JsonParameter("examRecordId", Id));
+                var fileBytes = await WebApiClient.GetStream(WebApiClient.TrainingUrl, "/training/gettestpaper.html", new RestSharp.JsonParameter("examRecordId", Id));
                 // The bytes are wrapped in a fresh MemoryStream, so every reload replaces the
                 // stream the viewer binds to.
-                PdfDocumentStream = new MemoryStream(stream);
+                PdfDocumentStream = new MemoryStream(fileBytes);
             }
             catch (Exception ex)
             {

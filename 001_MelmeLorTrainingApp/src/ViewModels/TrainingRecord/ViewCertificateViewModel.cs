@@ -36,8 +36,8 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
 
                 // This uses a different host from the API client's default paths and sends the id
                 // under a lowercase-first parameter name.
-                var stream = await WebApiClient.GetStream(WebApiClient.TrainingUrl, "/CertificatePDFHandler.ashx", new RestSharp.JsonParameter("trainingPlanRegisterId", TrainingPlanRegisterId));
-                PdfDocumentStream = new MemoryStream(stream);
+                var fileBytes = await WebApiClient.GetStream(WebApiClient.TrainingUrl, "/CertificatePDFHandler.ashx", new RestSharp.JsonParameter("trainingPlanRegisterId", TrainingPlanRegisterId));
+                PdfDocumentStream = new MemoryStream(fileBytes);
             }
             catch (Exception ex)
             {
