@@ -30,7 +30,7 @@ namespace MelmeLor.Training.App.ViewModels
         public ObservableCollection<MyTrainingDataModel> Aaa;
 
         ObservableCollection<View> _banners;
-        ObservableCollection<MyTrainingDataModel> _dateList;
+        ObservableCollection<MyTrainingDataModel> _dataList;
 
         public HomeViewModel()
         {
@@ -59,8 +59,8 @@ namespace MelmeLor.Training.App.ViewModels
         /// </summary>
         public ObservableCollection<MyTrainingDataModel> DataSourceList
         {
-            get { return _dateList; }
-            set { SetProperty(ref _dateList, value); }
+            get { return _dataList; }
+            set { SetProperty(ref _dataList, value); }
         }
 
         #endregion

@@ -22,7 +22,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
     public class MyTrainingViewModel : BaseViewModel
     {
         #region Private Fields
-        private ObservableCollection<MyTrainingDataModel> _dateList;
+        private ObservableCollection<MyTrainingDataModel> _dataList;
         private MyTrainingSearchModel _myTrainingSearchModel;
         private ObservableCollection<SourceItemDataModel> _statusSourceCollection;
         #endregion
@@ -49,8 +49,8 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
 
         public ObservableCollection<MyTrainingDataModel> DataList
         {
-            get => _dateList;
-            set => SetProperty(ref _dateList, value);
+            get => _dataList;
+            set => SetProperty(ref _dataList, value);
         }
 
         public ObservableCollection<SourceItemDataModel> StatusSourceCollection

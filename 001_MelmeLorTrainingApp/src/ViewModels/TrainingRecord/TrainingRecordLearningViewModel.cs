@@ -17,9 +17,9 @@ namespace MelmeLor.Training.App.ViewModels.TrainingRecord
     [QueryProperty(nameof(RecordId), nameof(RecordId))]
     public class TrainingRecordLearningViewModel : BaseViewModel
     {
-        private ObservableCollection<LearningDetailDataModel> _dateList;
+        private ObservableCollection<LearningDetailDataModel> _dataList;
         public long RecordId { get; set; }
-        public ObservableCollection<LearningDetailDataModel> DataList { get { return _dateList; } set { SetProperty(ref _dateList, value); } }
+        public ObservableCollection<LearningDetailDataModel> DataList { get { return _dataList; } set { SetProperty(ref _dataList, value); } }
 
         public TrainingRecordLearningViewModel()
         {
