@@ -104,35 +104,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                     // asking the user again.
                     if (response.Data.Code == 200)
                     {
-                        var responseData = await WebApiClient.POST<SubmitExamDataModel>("/api/service/submitTrainingRecord", new[] { new JsonParameter("trainingRecord", obj.Id) });
-                        if (responseData.Data.Code == 200)
-                            ShowAlertMessage(new DisplayAlertArgs("提交成功！", async (c) =>
-                            {
-                                obj.IsSubmit = true;
-                                obj.SubmitCommand.ChangeCanExecute();
-                                // The row being submitted counts as done even before the list
-                                // reloads, so finishing the last open course goes back to
-                                // MyTrainingPage instead of reloading.
-                                bool isAllSubmit = true;
-                                foreach (var item in DataList)
-                                {
-                                    if (item.Id != obj.Id && !item.IsSubmit)
-                                    {
-                                        isAllSubmit = false;
-                                        break;
-                                    }
-                                }
-                                if (isAllSubmit)
-                                {
-                                    await Shell.Current.GoToAsync(nameof(MyTrainingPage));
-                                }
-                                else
-                                {
-                                    await InitData();
-                                }
-                            }));
-                        else
-                            ShowAlertMessage(responseData.Data.Message);
+                        await SubmitTrainingRecord(obj);
                     }
                     else
                     {
@@ -149,32 +121,7 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                                 // the outer try has ended.
                                 try
                                 {
-                                    var submitResponse = await WebApiClient.POST<SubmitExamDataModel>("/api/service/submitTrainingRecord", new[] { new JsonParameter("trainingRecord", obj.Id) });
-                                    if (submitResponse.Data.Code == 200)
-                                        ShowAlertMessage(new DisplayAlertArgs("提交成功！", async (c) =>
-                                        {
-                                            obj.IsSubmit = true;
-                                            obj.SubmitCommand.ChangeCanExecute();
-                                            bool isAllSubmit = true;
-                                            foreach (var item in DataList)
-                                            {
-                                                if (item.Id != obj.Id && !item.IsSubmit)
-                                                {
-                                                    isAllSubmit = false;
-                                                    break;
-                                                }
-                                            }
-                                            if (isAllSubmit)
-                                            {
-                                                await Shell.Current.GoToAsync(nameof(MyTrainingPage));
-                                            }
-                                            else
-                                            {
-                                                await InitData();
-                                            }
-                                        }));
-                                    else
-                                        ShowAlertMessage(submitResponse.Data.Message);
+                                    await SubmitTrainingRecord(obj);
                                 }
                                 catch (Exception ex)
                                 {
@@ -189,6 +136,43 @@ namespace MelmeLor.Training.App.ViewModels.MyTraining
                     ShowExceptionMessage(ex);
                 }
             }));
+        }
+
+        /// <summary>
+        /// Submits the record. On success the row counts as submitted, and the list reloads, or,
+        /// when no other course is left open, the app goes back to MyTrainingPage.
+        /// </summary>
+        private async Task SubmitTrainingRecord(TrainingRecordDataModel obj)
+        {
+            var responseData = await WebApiClient.POST<SubmitExamDataModel>("/api/service/submitTrainingRecord", new[] { new JsonParameter("trainingRecord", obj.Id) });
+            if (responseData.Data.Code == 200)
+                ShowAlertMessage(new DisplayAlertArgs("提交成功！", async (c) =>
+                {
+                    obj.IsSubmit = true;
+                    obj.SubmitCommand.ChangeCanExecute();
+                    // The row being submitted counts as done even before the list
+                    // reloads, so finishing the last open course goes back to
+                    // MyTrainingPage instead of reloading.
+                    bool isAllSubmit = true;
+                    foreach (var item in DataList)
+                    {
+                        if (item.Id != obj.Id && !item.IsSubmit)
+                        {
+                            isAllSubmit = false;
+                            break;
+                        }
+                    }
+                    if (isAllSubmit)
+                    {
+                        await Shell.Current.GoToAsync(nameof(MyTrainingPage));
+                    }
+                    else
+                    {
+                        await InitData();
+                    }
+                }));
+            else
+                ShowAlertMessage(responseData.Data.Message);
         }
 
         private async Task OnViewCommand(TrainingRecordDataModel obj)
